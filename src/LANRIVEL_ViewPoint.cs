@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts (LANRIVEL)/Objects/View Point")]
+public class LANRIVEL_ViewPoint : MonoBehaviour
+{
+		public string quat;
+		public enum DefaultModeCode{
+				WALK,
+				FLY_OR_ORBIT,
+				ANY
+		}
+		public LANRIVEL_ViewPoint.DefaultModeCode DefaultMode = LANRIVEL_ViewPoint.DefaultModeCode.ANY;
+		
+		void Update ()
+		{
+				// This holds the quaternion components as text in x,y,z,w order and is refreshed
+				// every frame.
+				quat = transform.rotation.x + "," + transform.rotation.y + "," + transform.rotation.z + "," + transform.rotation.w;
+		}
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Slides the first child by SlideOutPos while the pointer hovers over this rect, and slides it
+/// back after StayTime once the pointer leaves.
+/// </summary>
+[RequireComponent(typeof(RectTransform))]
+public class UA_UISlide : MonoBehaviour
+{
+    public float Speed = 1f;
+    public float StayTime = 1f;
+    public float ExtendPixel = 30f;
+
+    private RectTransform rectTransform;
+
+    private RectTransform childRectTransform;
+    public Vector2 SlideOutPos;
+    private Vector3 StartPos;
+
+    /// <summary>
+    /// 1 means resting at StartPos and 0 means fully slid out; it begins at 0, so the child starts
+    /// slid out and returns unless hovered.
+    /// </summary>
+    private float Alpha;
+    private float OffEnableTime;
+    public bool ContainRect(RectTransform r)
+    {
+        Vector3[] corners = new Vector3[4];
+        r.GetWorldCorners(corners);
+        float e = ExtendPixel * 0.5f;
+        Rect rect = new Rect(corners[0].x - e, corners[0].y - e, corners[3].x - corners[0].x + ExtendPixel, corners[1].y - corners[0].y + ExtendPixel);
+
+        Vector3 mousePos = Input.mousePosition;
+        return rect.Contains(mousePos);
+    }
+
+
+    // Use this for initialization
+    void Start()
+    {
+        rectTransform = GetComponent<RectTransform>();
+        // Requires at least one child with a RectTransform; its position at start is the resting
+        // point.
+        childRectTransform = transform.GetChild(0).GetComponent<RectTransform>();
+        StartPos = childRectTransform.localPosition;
+    }
+
+    void Update()
+    {
+
+        bool hover = HoverCheck();
+
+        if (hover)
+        {
+            Alpha -= Time.deltaTime * Speed;
+
+            // While hovered at full slide, each frame pushes the return time StayTime further out.
+            if (Alpha < 0)
+            {
+                OffEnableTime = Time.time + StayTime;
+            }
+        }
+
+        if (!hover)
+        {
+            if (Time.time > OffEnableTime)
+                Alpha += Time.deltaTime * Speed;
+        }
+        Alpha = Mathf.Clamp01(Alpha);
+        Move(Alpha);
+    }
+
+    private bool HoverCheck()
+    {
+
+        Vector3 mousePos = Input.mousePosition;
+        bool c = ContainRect(rectTransform);
+        return c;
+    }
+
+    private void Move(float alpha)
+    {
+        Vector3 pos = childRectTransform.localPosition;
+        // SlideOutPos is an offset from the rest position; alpha 0 places the child at StartPos
+        // plus SlideOutPos.
+        pos.x = Mathf.Lerp(StartPos.x, SlideOutPos.x + StartPos.x, alpha);
+        pos.y = Mathf.Lerp(StartPos.y, SlideOutPos.y + StartPos.y, alpha);
+        childRectTransform.localPosition = pos;
+    }
+}
