@@ -21,6 +21,15 @@ public enum UA_INPUTAXIS{
 		LR
 }
 
+/// <summary>
+/// Mouse button indices, in the order Input.GetMouseButton takes them.
+/// </summary>
+public enum MouseButton{
+		LEFT,
+		RIGHT,
+		MIDDLE
+}
+
 
 // マウス左ボタンがクリックされた時に発生するイベントを処理するリスナのデリゲートを定義する
 public delegate void UA_LeftMouseButtonClickEventHandler();

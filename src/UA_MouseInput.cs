@@ -59,10 +59,9 @@ public class UA_MouseInput : UA_InputModeBase
             case UA_INPUTAXIS.RIGHT:    return (m_currentButtons[(int)MouseButton.RIGHT] && m_NotOverGUI[(int)MouseButton.RIGHT]);
             case UA_INPUTAXIS.MIDDLE:   return (m_currentButtons[(int)MouseButton.MIDDLE] && m_NotOverGUI[(int)MouseButton.MIDDLE]);
 
-            case UA_INPUTAXIS.HOGE:     return false;
             case UA_INPUTAXIS.LEFT_STICK:  return false;
             case UA_INPUTAXIS.RIGHT_STICK: return false;
-            case UA_INPUTAXIS.LR_BUMPER:   return false;
+            case UA_INPUTAXIS.LR:          return false;
         }
         return false;
     }
