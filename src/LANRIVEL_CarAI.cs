@@ -224,6 +224,8 @@ public class LANRIVEL_CarAI : MonoBehaviour
 
 		SetSpeed();	
 		SetSteering();
+		LC_reason = TryChangeLane();
+		GiveUpChangeLane();
 	
 		int prevIndex = CurrentDestIndex - 1;
 		if (prevIndex < 0)
@@ -1178,7 +1180,41 @@ public class LANRIVEL_CarAI : MonoBehaviour
 	{
 		hitDistance = float.MaxValue;
 		target = null;
-		return false;
+		// 前方の検知帯と、他車のコライダー範囲（自車ローカルのx,z）が交わる最も近い車
+		Region strip = new Region(this);
+		for (int i = 0; i < aiList.Count; i++)
+		{
+			LANRIVEL_CarAI other = aiList[i];
+			if (!other.isActiveAndEnabled || !other.IsEnabled)
+			{
+				continue;
+			}
+			Region area = null;
+			for (int j = 0; j < other.colliders.Length; j++)
+			{
+				if (other.colliders[j] is WheelCollider)
+				{
+					continue;
+				}
+				Bounds b = other.colliders[j].bounds;
+				for (int k = 0; k < 4; k++)
+				{
+					Vector3 p = transform.InverseTransformPoint(new Vector3(k < 2 ? b.min.x : b.max.x, b.center.y, k % 2 == 0 ? b.min.z : b.max.z));
+					if (area == null)
+					{
+						area = new Region(new Vector2(p.x, p.z), new Vector2(p.x, p.z));
+					}
+					area.Extend(p.x, p.z);
+				}
+			}
+			// 手前の端までの距離（自車の前面から）
+			if (area != null && strip.isIntersect(area) && area.RightBottom.y - strip.RightBottom.y < hitDistance)
+			{
+				hitDistance = area.RightBottom.y - strip.RightBottom.y;
+				target = other;
+			}
+		}
+		return target != null;
 	}
 
 	Vector3 GetDestPos(float distance)

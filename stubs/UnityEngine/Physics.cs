@@ -55,7 +55,9 @@ namespace UnityEngine
 		internal bool Active { get { return enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
 		internal virtual bool HasShape { get { return true; } }
 		/// <summary>Nearest point of the solid shape; a point inside is its own nearest point.</summary>
-		internal virtual Vector3 ClosestPoint(Vector3 p) { return transform.position; }
+		internal Vector3 ClosestPoint(Vector3 p) { return Shape()(p); }
+		/// <summary>The nearest-point function with the transform read once.</summary>
+		internal virtual Func<Vector3, Vector3> Shape() { Vector3 c = ShapeCenter; return p => c; }
 		internal virtual Vector3 ShapeCenter { get { return transform.position; } }
 		internal virtual float ShapeRadius { get { return 0; } }
 		public virtual Bounds bounds { get { return new Bounds(ShapeCenter, Vector3.one * ShapeRadius * 2); } }
@@ -74,13 +76,21 @@ namespace UnityEngine
 		Vector3 Half { get { return Vector3.Scale(Abs(transform.lossyScale), LocalSize) * 0.5f; } }
 		internal override Vector3 ShapeCenter { get { return transform.TransformPoint(LocalCenter); } }
 		internal override float ShapeRadius { get { return Half.magnitude; } }
-		internal override Vector3 ClosestPoint(Vector3 p)
+		internal override Func<Vector3, Vector3> Shape()
 		{
 			Quaternion r = transform.rotation;
-			Vector3 c = ShapeCenter, h = Half, d = p - c, result = c;
+			Vector3 c = ShapeCenter, h = Half;
 			Vector3[] axes = { r * Vector3.right, r * Vector3.up, r * Vector3.forward };
-			for (int i = 0; i < 3; i++) result += axes[i] * Mathf.Clamp(Vector3.Dot(d, axes[i]), -h[i], h[i]);
-			return result;
+			return p =>
+			{
+				Vector3 d = p - c, result = p;
+				for (int i = 0; i < 3; i++)
+				{
+					float t = Vector3.Dot(d, axes[i]);
+					result += axes[i] * (Mathf.Clamp(t, -h[i], h[i]) - t);
+				}
+				return result;
+			};
 		}
 		public override Bounds bounds
 		{
@@ -118,10 +128,11 @@ namespace UnityEngine
 		{
 			get { Vector3 s = Abs(transform.lossyScale); return radius * Math.Max(s.x, Math.Max(s.y, s.z)); }
 		}
-		internal override Vector3 ClosestPoint(Vector3 p)
+		internal override Func<Vector3, Vector3> Shape()
 		{
-			Vector3 d = p - ShapeCenter;
-			return d.magnitude <= ShapeRadius ? p : ShapeCenter + d.normalized * ShapeRadius;
+			Vector3 c = ShapeCenter;
+			float r = ShapeRadius;
+			return p => (p - c).magnitude <= r ? p : c + (p - c).normalized * r;
 		}
 	}
 
@@ -138,12 +149,15 @@ namespace UnityEngine
 		float HalfSegment { get { return Math.Max(0, height * Math.Abs(transform.lossyScale.y) * 0.5f - WorldRadius); } }
 		internal override Vector3 ShapeCenter { get { return transform.TransformPoint(center); } }
 		internal override float ShapeRadius { get { return HalfSegment + WorldRadius; } }
-		internal override Vector3 ClosestPoint(Vector3 p)
+		internal override Func<Vector3, Vector3> Shape()
 		{
 			Vector3 up = transform.up, c = ShapeCenter;
-			Vector3 q = c + up * Mathf.Clamp(Vector3.Dot(p - c, up), -HalfSegment, HalfSegment);
-			Vector3 d = p - q;
-			return d.magnitude <= WorldRadius ? p : q + d.normalized * WorldRadius;
+			float half = HalfSegment, r = WorldRadius;
+			return p =>
+			{
+				Vector3 q = c + up * Mathf.Clamp(Vector3.Dot(p - c, up), -half, half);
+				return (p - q).magnitude <= r ? p : q + (p - q).normalized * r;
+			};
 		}
 
 		/// <summary>
@@ -310,15 +324,16 @@ namespace UnityEngine
 			if (disc < 0) return false;
 			float lo = Math.Max(0, -b - (float)Math.Sqrt(disc)), hi = Math.Min(maxDistance, -b + (float)Math.Sqrt(disc));
 			if (lo > hi) return false;
-			Func<float, float> gap = t => { Vector3 p = origin + d * t; return (p - c.ClosestPoint(p)).magnitude - r; };
+			Func<Vector3, Vector3> closest = c.Shape();
+			Func<float, float> gap = t => { Vector3 p = origin + d * t; return (p - closest(p)).magnitude - r; };
 			if (gap(lo) <= 0)
 			{
 				if (lo > 0 || !startInside) return false;
-				hit = Hit(c, origin, d, r, 0);
+				hit = Hit(c, closest, origin, d, r, 0);
 				return true;
 			}
 			float a = lo, z = hi;
-			for (int i = 0; i < 80; i++)
+			for (int i = 0; i < 50; i++)
 			{
 				float m1 = z - (z - a) * 0.618034f, m2 = a + (z - a) * 0.618034f;
 				if (gap(m1) < gap(m2)) z = m2; else a = m1;
@@ -326,24 +341,24 @@ namespace UnityEngine
 			float tmin = (a + z) * 0.5f;
 			if (gap(tmin) > 1e-5f) return false;
 			float lo2 = lo, hi2 = tmin;
-			for (int i = 0; i < 60; i++)
+			for (int i = 0; i < 40; i++)
 			{
 				float m = (lo2 + hi2) * 0.5f;
 				if (gap(m) > 0) lo2 = m; else hi2 = m;
 			}
-			hit = Hit(c, origin, d, r, hi2);
+			hit = Hit(c, closest, origin, d, r, hi2);
 			return true;
 		}
 
-		static RaycastHit Hit(Collider c, Vector3 origin, Vector3 d, float r, float t)
+		static RaycastHit Hit(Collider c, Func<Vector3, Vector3> closest, Vector3 origin, Vector3 d, float r, float t)
 		{
 			RaycastHit hit = new RaycastHit();
 			Vector3 centre = origin + d * t;
 			hit.distance = t;
 			hit.collider = c;
-			hit.point = r > 0 ? c.ClosestPoint(centre) : centre;
+			hit.point = r > 0 ? closest(centre) : centre;
 			Vector3 before = centre - d * 1e-3f;
-			Vector3 n = (before - c.ClosestPoint(before)).normalized;
+			Vector3 n = (before - closest(before)).normalized;
 			hit.normal = n == Vector3.zero ? -d : n;
 			return hit;
 		}
