@@ -112,4 +112,39 @@ static class Scenes
 		for (int i = 0; i < points.Length; i++) points[i] = new Vector3(x, 0, i * step);
 		return points;
 	}
+
+	/// <summary>A player with its head camera (the main camera, with the orbit centre effect).</summary>
+	public static UA_PlayerController Player(UA_PLAYERCONTROLMODE mode, Vector3 position)
+	{
+		GameObject player = new GameObject("Player");
+		player.transform.position = position;
+		GameObject head = Child(player, "Head", Vector3.zero);
+		head.tag = "MainCamera";
+		head.AddComponent<Camera>();
+		head.AddComponent<UA_CenterDistanceEffect>();
+		UA_PlayerController pc = player.AddComponent<UA_PlayerController>();
+		pc.HeadTransform = head.transform;
+		pc.初期操作モード = mode;
+		return pc;
+	}
+
+	/// <summary>Presses a mouse button at from, then holds it at to for the given seconds.</summary>
+	public static void Drag(int button, Vector3 from, Vector3 to, float seconds)
+	{
+		Host.MousePosition = from;
+		Host.SetMouseButton(button, true);
+		Host.Frame();
+		Host.MousePosition = to;
+		Host.Run(seconds);
+	}
+
+	/// <summary>An Animation with one clip that moves its object along local z.</summary>
+	public static Animation Mover(string name, float seconds, float distance)
+	{
+		Animation anim = Make<Animation>(name);
+		AnimationClip clip = new AnimationClip { name = name + "Clip" };
+		clip.SetCurve("", typeof(Transform), "localPosition.z", AnimationCurve.Linear(0, 0, seconds, distance));
+		anim.AddClip(clip, clip.name);
+		return anim;
+	}
 }

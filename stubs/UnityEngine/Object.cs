@@ -50,6 +50,7 @@ namespace UnityEngine
 	{
 		internal List<Component> m_Components = new List<Component>();
 		internal Transform m_Transform;
+		List<Type> m_Adding = new List<Type>();
 		bool m_Active = true;
 		public int layer;
 		public string tag = "Untagged";
@@ -77,11 +78,14 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		/// <summary>Required components come first; a requirement already being added is not added again.</summary>
 		public Component AddComponent(Type t)
 		{
+			m_Adding.Add(t);
 			foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+					if (req != null && GetComponent(req) == null && !m_Adding.Any(req.IsAssignableFrom)) AddComponent(req);
+			m_Adding.Remove(t);
 			if (t == typeof(RectTransform) || t == typeof(Transform))
 			{
 				if (t == typeof(RectTransform) && !(m_Transform is RectTransform)) m_Transform.ReplaceWith(new RectTransform());
