@@ -147,4 +147,24 @@ static class Scenes
 		anim.AddClip(clip, clip.name);
 		return anim;
 	}
+
+	/// <summary>A UI element whose rect sits at a screen position (screen-space canvas).</summary>
+	public static T Ui<T>(string name, Vector3 centre, Vector2 size, Transform parent = null) where T : Component
+	{
+		RectTransform rt = Make<RectTransform>(name);
+		if (parent != null) rt.parent = parent;
+		rt.position = centre;
+		rt.sizeDelta = size;
+		return rt.GetComponent<T>() ?? rt.gameObject.AddComponent<T>();
+	}
+
+	/// <summary>Presses and releases a mouse button at a point over two frames.</summary>
+	public static void Click(int button, Vector3 at)
+	{
+		Host.MousePosition = at;
+		Host.SetMouseButton(button, true);
+		Host.Frame();
+		Host.SetMouseButton(button, false);
+		Host.Frame();
+	}
 }
