@@ -484,6 +484,8 @@ namespace UnityEngine
 		public RenderTexture destination;
 		public Material material;
 		public int pass;
+		/// <summary>The material's values when the blit was made.</summary>
+		public Dictionary<string, object> values;
 	}
 
 	public static class Graphics
@@ -493,7 +495,7 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, null, -1); }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
 		{
-			s_Blits.Add(new BlitRecord { source = source, destination = dest, material = mat, pass = pass });
+			s_Blits.Add(new BlitRecord { source = source, destination = dest, material = mat, pass = pass, values = mat == null ? null : new Dictionary<string, object>(mat.m_Values) });
 			if (mat == null && source != null && dest != null) dest.CopyFrom(source);
 		}
 		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
