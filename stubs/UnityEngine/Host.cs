@@ -178,7 +178,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.Name == "m_Parent" || f.Name == "m_Children") continue;
-					bool serialized = t.Assembly == engine || (f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly);
+					bool serialized = t.Assembly == engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly);
 					if (serialized) f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			if (from is Behaviour) ((Behaviour)to).enabled = ((Behaviour)from).enabled;
