@@ -1,3 +1,4 @@
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -273,5 +274,33 @@ public class TrafficTests
 			Scenes.TimeLine(wall, 10, Code.RED, 10, Code.BLUE)
 		};
 		Assert.Throws<System.Exception>(() => Host.Frame());
+	}
+
+	[Fact]
+	public void LampsTakeTheirMaterialsAndBlinkModeBlinksTheBlueLamp()
+	{
+		LANRIVEL_TrafficLight light = Scenes.Make<LANRIVEL_TrafficLight>("Light");
+		Material[] m = new[] { "blue", "yellow", "red", "none" }.Select(n => new Material((Shader)null) { name = n }).ToArray();
+		light.blueMaterial = m[0]; light.yellowMaterial = m[1]; light.redMaterial = m[2]; light.noneMaterial = m[3];
+		Renderer[] lamps = new[] { "Blue", "Yellow", "Red" }.Select(n => (Renderer)Scenes.Make<MeshRenderer>(n)).ToArray();
+		light.blueObject = lamps[0].transform; light.yellowObject = lamps[1].transform; light.redObject = lamps[2].transform;
+		Scenes.Make<LANRIVEL_TrafficLightIntersectionController>("Signal").timeLines = new[] { Scenes.TimeLine(light, 1, Code.BLUE, 2, Code.YELLOW, 1, Code.RED) };
+		System.Func<string[]> shown = () => lamps.Select(l => l.sharedMaterial.name).ToArray();
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "blue", "none", "none" }, shown());
+		Host.Run(1);
+		Assert.Equal(new[] { "none", "yellow", "none" }, shown());
+		Host.Run(2);
+		Assert.Equal(new[] { "none", "none", "red" }, shown());
+
+		light.yellowColorMode = LANRIVEL_TrafficLight.LightModeCode.BLINK;
+		Host.Run(1.6f);
+		Assert.Equal(new[] { "none", "none", "none" }, shown());
+		Host.Run(0.3f);
+		Assert.Equal("blue", shown()[0]);
+		Host.Run(0.3f);
+		Assert.Equal("none", shown()[0]);
+		Host.Run(1.5f);
+		Assert.Equal(new[] { "none", "none", "red" }, shown());
 	}
 }
