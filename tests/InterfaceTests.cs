@@ -16,7 +16,7 @@ public class InterfaceTests
 		onoff.Key = key;
 		onoff.Value = value;
 		onoff.InitialOn = false;
-		Scenes.Child(onoff.gameObject, "Model" + value, Vector3.zero);
+		SceneParts.Child(onoff.gameObject, "Model" + value, Vector3.zero);
 		return onoff;
 	}
 
@@ -290,7 +290,7 @@ public class InterfaceTests
 	public void RightClickTogglesThreeDPanelsAndPopupMenuOpensOneSubPanel()
 	{
 		UA_ONOFF3DGUI gui3d = Scenes.Make<UA_ONOFF3DGUI>("Panel3D");
-		GameObject child = Scenes.Child(gui3d.gameObject, "Sign", Vector3.zero);
+		GameObject child = SceneParts.Child(gui3d.gameObject, "Sign", Vector3.zero);
 		UI_POPUPMenu menu = Scenes.Ui<UI_POPUPMenu>("Menu", new Vector3(100, 500, 0), new Vector2(100, 300));
 		menu.MenuArea = Scenes.Ui<RectTransform>("MenuArea", new Vector3(100, 500, 0), new Vector2(100, 300));
 		menu.ClickArea = Scenes.Ui<RectTransform>("ClickArea", new Vector3(300, 500, 0), new Vector2(500, 300));

@@ -23,7 +23,7 @@ public class ObjectTests
 		BoxCollider zone = door.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(4, 3, 4);
-		door.doorTrans = Scenes.Child(door.gameObject, "Leaf", Vector3.zero).transform;
+		door.doorTrans = SceneParts.Child(door.gameObject, "Leaf", Vector3.zero).transform;
 		door.OpenSpeed = 1;
 		BoxCollider other = Visitor("Cat", new Vector3(0, 0, 1));
 		BoxCollider player = Visitor("Player", new Vector3(0, 0, 10));
@@ -44,8 +44,8 @@ public class ObjectTests
 	{
 		UA_Door door = Scenes.Make<UA_Door>("Door");
 		door.GetComponent<BoxCollider>().isTrigger = true;
-		door.LeftDoor = Scenes.Child(door.gameObject, "Left", new Vector3(-0.5f, 0, 0)).transform;
-		door.RightDoor = Scenes.Child(door.gameObject, "Right", new Vector3(0.5f, 0, 0)).transform;
+		door.LeftDoor = SceneParts.Child(door.gameObject, "Left", new Vector3(-0.5f, 0, 0)).transform;
+		door.RightDoor = SceneParts.Child(door.gameObject, "Right", new Vector3(0.5f, 0, 0)).transform;
 		door.ReverseLeft = true;
 		door.ReverseRight = false;
 		BoxCollider visitor = Visitor("Visitor", new Vector3(0, 0, 10));
@@ -76,7 +76,7 @@ public class ObjectTests
 	public void EscalatorStepsSitOnThePathAndMoveWithTime()
 	{
 		LANRIVEL_Escalator esc = Scenes.Make<LANRIVEL_Escalator>("Escalator");
-		for (int i = 0; i < 5; i++) Scenes.Child(esc.gameObject, "Step" + i, Vector3.zero);
+		for (int i = 0; i < 5; i++) SceneParts.Child(esc.gameObject, "Step" + i, Vector3.zero);
 		esc.SetParameter();
 		esc.SetStepPos();
 		Assert.Equal(esc.GetLocalPosition(0.5f), esc.transform.GetChild(2).localPosition);
@@ -115,9 +115,9 @@ public class ObjectTests
 	public void ClockHandsShowTheTime()
 	{
 		LANRIVEL_AnalogClock clock = Scenes.Make<LANRIVEL_AnalogClock>("Clock");
-		clock.hourHand = Scenes.Child(clock.gameObject, "Hour", Vector3.zero).transform;
-		clock.minuteHand = Scenes.Child(clock.gameObject, "Minute", Vector3.zero).transform;
-		clock.secondHand = Scenes.Child(clock.gameObject, "Second", Vector3.zero).transform;
+		clock.hourHand = SceneParts.Child(clock.gameObject, "Hour", Vector3.zero).transform;
+		clock.minuteHand = SceneParts.Child(clock.gameObject, "Minute", Vector3.zero).transform;
+		clock.secondHand = SceneParts.Child(clock.gameObject, "Second", Vector3.zero).transform;
 		System.DateTime before, after;
 		do
 		{
@@ -148,7 +148,7 @@ public class ObjectTests
 
 		LANRIVEL_AnimationInfo info = new LANRIVEL_AnimationInfo { animation = anim };
 		Assert.Same(anim.transform, info.AttachTrans);
-		Transform seat = Scenes.Child(anim.gameObject, "Seat", Vector3.zero).transform;
+		Transform seat = SceneParts.Child(anim.gameObject, "Seat", Vector3.zero).transform;
 		Assert.Same(seat, info.AttachTrans);
 		info.AttachTrans = anim.transform;
 		Assert.Same(anim.transform, info.AttachTrans);
@@ -162,12 +162,12 @@ public class ObjectTests
 		cam.transform.rotation = Quaternion.LookRotation(new Vector3(-1, 0, 0));
 		LANRIVEL_Billboard board = Scenes.Make<LANRIVEL_Billboard>("Boards");
 		board.YRot = 180;
-		Transform seen = Scenes.Child(board.gameObject, "Seen", Vector3.zero).transform;
+		Transform seen = SceneParts.Child(board.gameObject, "Seen", Vector3.zero).transform;
 		seen.gameObject.AddComponent<MeshRenderer>();
-		Transform behind = Scenes.Child(board.gameObject, "Behind", new Vector3(20, 0, 0)).transform;
+		Transform behind = SceneParts.Child(board.gameObject, "Behind", new Vector3(20, 0, 0)).transform;
 		behind.gameObject.AddComponent<MeshRenderer>();
 		LANRIVEL_CameraFacingBillBoard facing = Scenes.Make<LANRIVEL_CameraFacingBillBoard>("Facing");
-		Transform sign = Scenes.Child(facing.gameObject, "Sign", new Vector3(0, 0, 3)).transform;
+		Transform sign = SceneParts.Child(facing.gameObject, "Sign", new Vector3(0, 0, 3)).transform;
 		sign.gameObject.AddComponent<MeshRenderer>();
 		LANRIVEL_FollowObject follow = Scenes.Make<LANRIVEL_FollowObject>("Follower", new Vector3(0, 7, 0));
 		follow.target = new GameObject("Target").transform;
@@ -186,7 +186,7 @@ public class ObjectTests
 	public void DisplayChangerShowsOneChild()
 	{
 		LANRIVEL_ObjectDisplayChanger changer = Scenes.Make<LANRIVEL_ObjectDisplayChanger>("Models");
-		Transform[] models = Enumerable.Range(0, 3).Select(i => Scenes.Child(changer.gameObject, "Model" + i, Vector3.zero).transform).ToArray();
+		Transform[] models = Enumerable.Range(0, 3).Select(i => SceneParts.Child(changer.gameObject, "Model" + i, Vector3.zero).transform).ToArray();
 		changer.firstDisplayObject = models[1];
 		Host.Frame();
 		Assert.Equal(new[] { false, true, false }, models.Select(m => m.gameObject.activeSelf));
@@ -224,7 +224,7 @@ public class ObjectTests
 		Assert.Equal(new Vector3(1, 2, 3), t.position);
 		Assert.Null(t.gameObject.GetSafeComponent<LANRIVEL_AddForce>());
 		MeshCollider mc = t.gameObject.AddComponent<MeshCollider>();
-		mc.sharedMesh = Scenes.BoxMesh(Vector3.one);
+		mc.sharedMesh = SceneParts.BoxMesh(Vector3.one);
 		Assert.Equal(new Vector3(1.5f, 2.5f, 3.5f), mc.NearestVertexTo(new Vector3(5, 5, 5)));
 		Assert.Same(push.GetComponent<SphereCollider>(), UnityMain.PixelToWorld(cam, new Vector3(960, 540, 0)).collider);
 		Assert.Equal(new Vector3(10, 20, 30), UA_Math.QuaternionToEulerXYZ(Quaternion.AngleAxis(30, Vector3.forward) * Quaternion.AngleAxis(20, Vector3.up) * Quaternion.AngleAxis(10, Vector3.right)) * -1);
@@ -283,7 +283,7 @@ public class ObjectTests
 		parent.Transition = 6;
 		foreach (float x in new[] { 0f, 10f })
 		{
-			UA_ParameterBox box = Scenes.Child(set.gameObject, "Box", new Vector3(x, 0, 0)).AddComponent<UA_ParameterBox>();
+			UA_ParameterBox box = SceneParts.Child(set.gameObject, "Box", new Vector3(x, 0, 0)).AddComponent<UA_ParameterBox>();
 			box.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 			box.Param = x == 0 ? 3 : 5;
 			box.Influence = x == 0 ? 1 : 2;
@@ -307,7 +307,7 @@ public class ObjectTests
 		uv.scrollSpeed = new Vector2(0.5f, -0.25f);
 		UA_WireMode wire = Scenes.Make<UA_WireMode>("Wire");
 		wire.gameObject.AddComponent<MeshRenderer>();
-		wire.gameObject.AddComponent<MeshFilter>().sharedMesh = Scenes.BoxMesh(Vector3.one);
+		wire.gameObject.AddComponent<MeshFilter>().sharedMesh = SceneParts.BoxMesh(Vector3.one);
 		wire.material = new Material((Shader)null) { name = "Lines" };
 		Host.Run(3);
 		Color w = Shader.GetGlobalColor("_Wind");
@@ -333,7 +333,7 @@ public class ObjectTests
 		Tree[] trees = new Tree[2];
 		for (int i = 0; i < 2; i++)
 		{
-			trees[i] = Scenes.Child(group.gameObject, "Tree" + i, new Vector3(i * 100, 0, 0)).AddComponent<Tree>();
+			trees[i] = SceneParts.Child(group.gameObject, "Tree" + i, new Vector3(i * 100, 0, 0)).AddComponent<Tree>();
 			trees[i].gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { bark, leaf };
 		}
 		group.SetShader();

@@ -75,7 +75,7 @@ public class RenderTests
 	public void UpscalerRendersTheParentIntoATextureOfRateTimesTheScreen()
 	{
 		Camera main = MainCamera();
-		UA_Upscaler up = Scenes.Child(main.gameObject, "Upscaler", Vector3.zero).AddComponent<UA_Upscaler>();
+		UA_Upscaler up = SceneParts.Child(main.gameObject, "Upscaler", Vector3.zero).AddComponent<UA_Upscaler>();
 		up.Rate = 0.5f;
 		Host.Frame();
 		Assert.Equal(new[] { 960, 540 }, Size(main.targetTexture));

@@ -169,7 +169,7 @@ public class TrafficTests
 		{
 			AnimationClip clip = new AnimationClip { name = "ride" };
 			clip.SetCurve("Pedal", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 0, 1, 0.3f));
-			Scenes.Child(bike.gameObject, "Pedal", Vector3.zero);
+			SceneParts.Child(bike.gameObject, "Pedal", Vector3.zero);
 			bike.GetComponent<Animation>().AddClip(clip, clip.name);
 		}
 		return bike;
@@ -201,7 +201,7 @@ public class TrafficTests
 	public void ArrowKeysAndWSSpaceReachTheWheels()
 	{
 		Scenes.Ground();
-		LANRIVEL_CarController car = Scenes.CarBody("Car");
+		LANRIVEL_CarController car = SceneParts.CarBody("Car");
 		car.gameObject.AddComponent<LANRIVEL_CarDrive>();
 		Host.SetKey(KeyCode.W, true);
 		Host.SetKey(KeyCode.LeftArrow, true);
@@ -224,7 +224,7 @@ public class TrafficTests
 	public void AntiRollPushesTheGroundedWheelByTheTravelDifference()
 	{
 		Scenes.Box("Ground", new Vector3(-50, -0.5f, 0), new Vector3(100, 1, 100));
-		LANRIVEL_CarController car = Scenes.CarBody("Car");
+		LANRIVEL_CarController car = SceneParts.CarBody("Car");
 		car.isModifyCenterMass = false;
 		LANRIVEL_AntiRollBar bar = car.gameObject.AddComponent<LANRIVEL_AntiRollBar>();
 		bar.WheelL = car.wh_FL;
@@ -238,7 +238,7 @@ public class TrafficTests
 	public void SpeedIsCappedWhileSteering()
 	{
 		Scenes.Ground();
-		LANRIVEL_CarController car = Scenes.CarBody("Car");
+		LANRIVEL_CarController car = SceneParts.CarBody("Car");
 		LANRIVEL_CarSpeedController speed = car.gameObject.AddComponent<LANRIVEL_CarSpeedController>();
 		speed.DesiredSpeed = 20;
 		car.SteeringAngle = 15;

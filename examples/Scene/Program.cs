@@ -8,40 +8,9 @@ using Code = LANRIVEL_TrafficLightBase.ColorCode;
 
 static class Program
 {
-	static GameObject Child(GameObject parent, string name, Vector3 local)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = local;
-		return go;
-	}
-
 	static LANRIVEL_CarAI Car(string name, LANRIVEL_CarPath lane, int startIndex)
 	{
-		GameObject car = new GameObject(name);
-		GameObject body = Child(car, "Body", new Vector3(0, 1.1f, 0));
-		GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
-		Mesh mesh = cube.GetComponent<MeshFilter>().mesh;
-		UnityEngine.Object.DestroyImmediate(cube);
-		Vector3[] v = mesh.vertices;
-		for (int i = 0; i < v.Length; i++) v[i] = Vector3.Scale(v[i], new Vector3(1.8f, 1.2f, 4));
-		mesh.vertices = v;
-		body.AddComponent<MeshCollider>().sharedMesh = mesh;
-		body.AddComponent<MeshRenderer>();
-		LANRIVEL_CarController ctl = car.AddComponent<LANRIVEL_CarController>();
-		car.GetComponent<Rigidbody>().mass = 150;
-		WheelCollider[] wheels = new WheelCollider[4];
-		Transform[] tyres = new Transform[4];
-		for (int i = 0; i < 4; i++)
-		{
-			Vector3 local = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0.5f, i < 2 ? 1.3f : -1.3f);
-			wheels[i] = Child(car, "Wheel" + i, local).AddComponent<WheelCollider>();
-			wheels[i].radius = 0.35f;
-			tyres[i] = Child(Child(car, "TyrePivot" + i, local), "Tyre" + i, Vector3.zero).transform;
-		}
-		ctl.wh_FL = wheels[0]; ctl.wh_FR = wheels[1]; ctl.wh_RL = wheels[2]; ctl.wh_RR = wheels[3];
-		ctl.ti_FL = tyres[0]; ctl.ti_FR = tyres[1]; ctl.ti_RL = tyres[2]; ctl.ti_RR = tyres[3];
-		LANRIVEL_CarAI ai = car.AddComponent<LANRIVEL_CarAI>();
+		LANRIVEL_CarAI ai = SceneParts.CarBody(name).gameObject.AddComponent<LANRIVEL_CarAI>();
 		ai.path = lane;
 		ai.startIndex = startIndex;
 		ai.LoopMode = LANRIVEL_CarAI.LoopModeCode.LOOP;
@@ -85,7 +54,7 @@ static class Program
 
 		GameObject player = new GameObject("Player");
 		player.transform.position = new Vector3(0, 60, -90);
-		GameObject head = Child(player, "Head", Vector3.zero);
+		GameObject head = SceneParts.Child(player, "Head", Vector3.zero);
 		head.tag = "MainCamera";
 		head.AddComponent<Camera>();
 		head.transform.localRotation = Quaternion.Euler(35, 0, 0);
