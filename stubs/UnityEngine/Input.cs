@@ -47,7 +47,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return s_FrameButtons[button] && !s_PrevButtons[button]; }
 		public static bool GetMouseButtonUp(int button) { return !s_FrameButtons[button] && s_PrevButtons[button]; }
 		public static bool GetKey(KeyCode key) { return s_FrameKeys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_FrameKeys.Contains(key) && !s_PrevKeys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !s_FrameKeys.Contains(key) && s_PrevKeys.Contains(key); }
 		/// <summary>A named axis (for example "Horizontal" or "Mouse ScrollWheel"); 0 until the host sets it.</summary>
 		public static float GetAxis(string axisName) { float v; return s_Axes.TryGetValue(axisName, out v) ? v : 0; }

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public Vector3 normal;
 		public Vector3 moveDirection;
-		public float moveLength;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -184,7 +183,7 @@ namespace UnityEngine
 				{
 					transform.position += Vector3.down * Math.Max(0, best.distance - skinWidth);
 					flags = CollisionFlags.Below;
-					ControllerColliderHit hit = new ControllerColliderHit { controller = this, collider = best.collider, point = best.point, normal = best.normal, moveDirection = motion.normalized, moveLength = motion.magnitude };
+					ControllerColliderHit hit = new ControllerColliderHit { controller = this, collider = best.collider, point = best.point, normal = best.normal, moveDirection = motion.normalized };
 					Scene.SendToGameObject(gameObject, "OnControllerColliderHit", hit);
 				}
 				else transform.position += new Vector3(0, motion.y, 0);

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> m_Calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in m_Calls.ToArray()) a(); }
 	}
 
@@ -22,7 +21,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Calls.ToArray()) a(arg0); }
 	}
 }
