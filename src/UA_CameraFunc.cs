@@ -30,7 +30,7 @@ public class UA_CameraFunc : MonoBehaviour
             }
 
             // ScreenShotを撮る。保存先にfileを指定する。
-            Application.CaptureScreenshot(file, 1);
+            Application.CaptureScreenshot(file, CaptureSize);
 
 			// The pose sits beside the image with the same name and a .txt extension: position on
 			// the first line, Euler angles in degrees on the second.

@@ -25,7 +25,7 @@ public class CameraTests
 		Canvas canvas = Scenes.Make<Canvas>("UI");
 		Host.Frame();
 
-		func.Screenshot(1);
+		func.Screenshot(2);
 		Host.Frame();
 		Assert.False(canvas.enabled);
 		Host.Run(0.2f);
@@ -33,7 +33,7 @@ public class CameraTests
 		string png = Directory.GetFiles(dir).Single(f => Path.GetFileName(f).StartsWith("data\\ScreenShot\\Screenshot") && f.EndsWith(".png"));
 		Texture2D image = new Texture2D(1, 1);
 		Assert.True(image.LoadImage(File.ReadAllBytes(png)));
-		Assert.Equal(64, image.width);
+		Assert.Equal(128, image.width);
 		string[] pose = File.ReadAllLines(png.Replace(".png", ".txt"));
 		Assert.Equal(new[] { 1f, 2f, 3f }, pose[0].Split(',').Select(float.Parse));
 		Assert.Equal(new[] { 10f, 20f, 0f }, pose[1].Split(',').Select(v => (float)System.Math.Round(float.Parse(v), 3)));
