@@ -63,6 +63,7 @@ public class UA_CreateMaterialFromTextureFile : MonoBehaviour
 			UA_SetMaterial sm = gameObject.AddComponent<UA_SetMaterial>();
 
 			sm.material = materialList[i];
+			sm.DisplayText = materialList[i].name;
 			sm.Key = Key;
 			// Values are "Gen0", "Gen1", ... in file order, so they are unique only within this
 			// object.

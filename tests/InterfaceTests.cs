@@ -90,8 +90,9 @@ public class InterfaceTests
 		open.DoClick();
 		Host.Frame();
 		Assert.Equal(2, chooser.TargetParentUI.childCount);
-		RawImage wood = chooser.TargetParentUI.GetComponentsInChildren<RawImage>().Single(r => r.texture.width == 8);
-		Assert.Single(chooser.TargetParentUI.GetComponentsInChildren<RawImage>(), r => r.texture.width == 4);
+		Assert.Equal(new[] { "brick", "wood" }, chooser.TargetParentUI.GetComponentsInChildren<Text>().Select(t => t.text).OrderBy(t => t));
+		RawImage wood = chooser.TargetParentUI.GetComponentsInChildren<RawImage>().Single(r => r.GetComponentInChildren<Text>().text == "wood");
+		Assert.Equal(8, wood.texture.width);
 		wood.GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("wood", wall.sharedMaterial.name);
 	}
