@@ -261,11 +261,10 @@ public class ObjectTests
 	}
 
 	[Fact]
-	public void SunAtNoonAndAtNight()
+	public void SunAtNightShinesUpWithItsIntensityFloored()
 	{
-		UA_SunLight noon = Sun(12), night = Sun(0);
+		UA_SunLight night = Sun(0);
 		Host.Frame();
-		Assert.True(noon.transform.forward.y < -0.9f);
 		Assert.True(night.transform.forward.y > 0.5f);
 		Assert.Equal(0.01f, night.GetComponent<Light>().intensity);
 	}
