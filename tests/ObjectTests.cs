@@ -10,12 +10,6 @@ public class ObjectTests
 {
 	public ObjectTests() { Host.Clear(); }
 
-	static BoxCollider Visitor(string name, Vector3 position)
-	{
-		BoxCollider box = Scenes.Make<BoxCollider>(name, position);
-		return box;
-	}
-
 	[Fact]
 	public void AutoDoorOpensOnlyForThePlayer()
 	{
@@ -25,8 +19,8 @@ public class ObjectTests
 		zone.size = new Vector3(4, 3, 4);
 		door.doorTrans = SceneParts.Child(door.gameObject, "Leaf", Vector3.zero).transform;
 		door.OpenSpeed = 1;
-		BoxCollider other = Visitor("Cat", new Vector3(0, 0, 1));
-		BoxCollider player = Visitor("Player", new Vector3(0, 0, 10));
+		Scenes.Make<BoxCollider>("Cat", new Vector3(0, 0, 1));
+		BoxCollider player = Scenes.Make<BoxCollider>("Player", new Vector3(0, 0, 10));
 		Host.Run(1);
 		Assert.Equal(0, door.doorTrans.localPosition.x, 3);
 		player.transform.position = new Vector3(0, 0, 1);
@@ -48,7 +42,7 @@ public class ObjectTests
 		door.RightDoor = SceneParts.Child(door.gameObject, "Right", new Vector3(0.5f, 0, 0)).transform;
 		door.ReverseLeft = true;
 		door.ReverseRight = false;
-		BoxCollider visitor = Visitor("Visitor", new Vector3(0, 0, 10));
+		BoxCollider visitor = Scenes.Make<BoxCollider>("Visitor", new Vector3(0, 0, 10));
 		Host.Frame();
 		visitor.transform.position = Vector3.zero;
 		Host.Run(0.5f);
@@ -287,7 +281,7 @@ public class ObjectTests
 			box.Param = x == 0 ? 3 : 5;
 			box.Influence = x == 0 ? 1 : 2;
 		}
-		BoxCollider viewer = Visitor("Viewer", new Vector3(0, 0, -10));
+		BoxCollider viewer = Scenes.Make<BoxCollider>("Viewer", new Vector3(0, 0, -10));
 		Host.Run(1);
 		Assert.Equal(1, tone.exposureAdjustment, 3);
 		viewer.transform.position = Vector3.zero;
