@@ -19,8 +19,8 @@ public class ObjectTests
 		zone.size = new Vector3(4, 3, 4);
 		door.doorTrans = SceneParts.Child(door.gameObject, "Leaf", Vector3.zero).transform;
 		door.OpenSpeed = 1;
-		Scenes.Make<BoxCollider>("Cat", new Vector3(0, 0, 1));
-		BoxCollider player = Scenes.Make<BoxCollider>("Player", new Vector3(0, 0, 10));
+		Scenes.Make<CharacterController>("Cat", new Vector3(0, 0, 1));
+		CharacterController player = Scenes.Make<CharacterController>("Player", new Vector3(0, 0, 10));
 		Host.Run(1);
 		Assert.Equal(0, door.doorTrans.localPosition.x, 3);
 		player.transform.position = new Vector3(0, 0, 1);
@@ -42,7 +42,7 @@ public class ObjectTests
 		door.RightDoor = SceneParts.Child(door.gameObject, "Right", new Vector3(0.5f, 0, 0)).transform;
 		door.ReverseLeft = true;
 		door.ReverseRight = false;
-		BoxCollider visitor = Scenes.Make<BoxCollider>("Visitor", new Vector3(0, 0, 10));
+		CharacterController visitor = Scenes.Make<CharacterController>("Visitor", new Vector3(0, 0, 10));
 		Host.Frame();
 		visitor.transform.position = Vector3.zero;
 		Host.Run(0.5f);
@@ -274,17 +274,19 @@ public class ObjectTests
 		UA_ParameterBoxParent parent = set.GetComponent<UA_ParameterBoxParent>();
 		parent.Param = 1;
 		parent.Transition = 6;
-		foreach (float x in new[] { 0f, 10f })
+		foreach (float size in new[] { 10f, 1f })
 		{
-			UA_ParameterBox box = SceneParts.Child(set.gameObject, "Box", new Vector3(x, 0, 0)).AddComponent<UA_ParameterBox>();
-			box.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-			box.Param = x == 0 ? 3 : 5;
-			box.Influence = x == 0 ? 1 : 2;
+			UA_ParameterBox box = SceneParts.Child(set.gameObject, "Box", Vector3.zero).AddComponent<UA_ParameterBox>();
+			BoxCollider zone = box.gameObject.AddComponent<BoxCollider>();
+			zone.isTrigger = true;
+			zone.size = Vector3.one * size;
+			box.Param = size > 1 ? 3 : 5;
+			box.Influence = size > 1 ? 1 : 2;
 		}
-		BoxCollider viewer = Scenes.Make<BoxCollider>("Viewer", new Vector3(0, 0, -10));
+		CharacterController viewer = Scenes.Make<CharacterController>("Viewer", new Vector3(0, 0, -30));
 		Host.Run(1);
 		Assert.Equal(1, tone.exposureAdjustment, 3);
-		viewer.transform.position = Vector3.zero;
+		viewer.transform.position = new Vector3(3, 0, 0);
 		Host.Run(2);
 		Assert.Equal(3, tone.exposureAdjustment, 2);
 	}

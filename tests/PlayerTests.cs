@@ -70,6 +70,12 @@ public class PlayerTests
 		}
 		Assert.InRange(pc.transform.position.x, 0.9f, 1.1f);
 		Assert.InRange(pc.transform.position.y, 2, 2.1f);
+		for (int f = 0; f < 120; f++)
+		{
+			platform.transform.Rotate(0, 15f / 60, 0);
+			Host.Frame();
+		}
+		Assert.Equal(30, pc.transform.eulerAngles.y, 1);
 	}
 
 	[Fact]

@@ -140,10 +140,10 @@ namespace UnityEngine
 			GameObject copy = CopyTree(source, null, map);
 			copy.name = source.name + "(Clone)";
 			copy.transform.SetParent(null, false);
-			copy.transform.m_LocalPosition = position ?? source.transform.position;
-			copy.transform.m_LocalRotation = rotation ?? source.transform.rotation;
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
+			copy.transform.m_LocalPosition = position ?? source.transform.position;
+			copy.transform.m_LocalRotation = rotation ?? source.transform.rotation;
 			Running = running;
 			if (running)
 				foreach (MonoBehaviour mb in copy.GetComponentsInChildren<MonoBehaviour>(false)) Wake(mb);

@@ -131,7 +131,7 @@ namespace UnityEngine
 			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
 			return d > 0.999999f ? 0 : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
 		}
-		Quaternion Normalized()
+		internal Quaternion Normalized()
 		{
 			float m = (float)Math.Sqrt(Dot(this, this));
 			return m < 1e-9f ? identity : new Quaternion(x / m, y / m, z / m, w / m);

@@ -396,7 +396,7 @@ namespace UnityEngine
 			return Candidates(layerMask).Where(c => (position - c.ClosestPoint(position)).magnitude <= radius).ToArray();
 		}
 
-		/// <summary>Moves the bodies, then sends trigger enter and exit by bounds overlap.</summary>
+		/// <summary>Moves the bodies, then sends trigger enter and exit by bounds overlap where one of the two has a body or is a character controller.</summary>
 		internal static void Step(float dt)
 		{
 			foreach (Rigidbody rb in Scene.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList())
@@ -412,6 +412,7 @@ namespace UnityEngine
 					if (a.gameObject == b.gameObject) continue;
 					Rigidbody ra = a.attachedRigidbody;
 					if (ra != null && ra == b.attachedRigidbody) continue;
+					if (ra == null && b.attachedRigidbody == null && !(a is CharacterController) && !(b is CharacterController)) continue;
 					if (a.bounds.Intersects(b.bounds)) now.Add(Tuple.Create(a, b));
 				}
 			foreach (Tuple<Collider, Collider> p in now.Where(p => !s_Touching.Contains(p)).ToList())
