@@ -103,6 +103,8 @@ public class UA_BoxCubemap : MonoBehaviour
 	void Start () 
 	{
 		rMap = MakeRenderTexture(false); 
+		FilterMaterial = new Material (Shader.Find ("IBL/IBLFilter"));
+		PreviewShader = Shader.Find ("IBL/PreviewAndCopy");
 		GenPrefilteredMipmap ();
 
 		StartUpFrame = -1;
@@ -113,8 +115,6 @@ public class UA_BoxCubemap : MonoBehaviour
 
 
 		TempRenderTex = new RenderTexture[6];
-		FilterMaterial = new Material (Shader.Find ("IBL/IBLFilter"));
-		PreviewShader = Shader.Find ("IBL/PreviewAndCopy");
 
 		if (GetComponent<MeshFilter> ().sharedMesh == null)
 		{

@@ -94,7 +94,6 @@ public class RenderTests
 	static UA_BoxCubemap Zone(Vector3 at, float radius, Vector3 box)
 	{
 		UA_BoxCubemap zone = Scenes.Make<UA_BoxCubemap>("Zone", at);
-		zone.FilterMaterial = new Material(Shader.Find("IBL/IBLFilter"));
 		zone.SphereRadius = radius;
 		zone.BoxSize = box;
 		return zone;
@@ -117,6 +116,8 @@ public class RenderTests
 		Assert.Equal(new[] { 32, 32 }, Size(box.rMap));
 		Assert.True(box.rMap.isCubemap);
 		Assert.Equal(0.2f, box.transform.localScale.x);
+		Assert.NotNull(box.GetComponent<MeshFilter>().sharedMesh);
+		Assert.NotEmpty(box.UniqueID);
 		Assert.Same(box.rMap, wall.GetTexture("_Cube0"));
 		Assert.Equal(box.CalcMat(), wall.GetMatrix("_WorldToLocal0"));
 		MaterialPropertyBlock block = new MaterialPropertyBlock();
