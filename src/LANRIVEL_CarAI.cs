@@ -245,9 +245,9 @@ public class LANRIVEL_CarAI : MonoBehaviour
 			Vector3 tirePos = controller.TireCenterFront;
 			float d = (prevPos - tirePos).magnitude;
 			mileage = mileage_pathPoint + d;
-			// The waypoint counts as passed once the front tire is farther from the previous point
-			// than the segment is long, not when it comes within arriveDistance.
-			if (d > path.LengthList[prevIndex])
+			// The waypoint counts as passed once the front tire is past the previous point and farther
+			// from it than the segment is long, not when it comes within arriveDistance.
+			if (d > path.LengthList[prevIndex] && Vector3.Dot(tirePos - prevPos, transform.forward) > 0)
 			{
 				CurrentDestIndex++;
 				isChangingLane = false;

@@ -114,8 +114,8 @@ public class TrafficTests
 	static LANRIVEL_CarAI LaneChangeScene(out LANRIVEL_CarPath a, out LANRIVEL_CarPath b)
 	{
 		Scenes.Ground();
-		a = Scenes.Lane("A", Scenes.Straight(0, 400, 10));
-		b = Scenes.Lane("B", Scenes.Straight(3.5f, 400, 10));
+		a = Scenes.Lane("A", Scenes.Straight(0, 400, 8));
+		b = Scenes.Lane("B", Scenes.Straight(3.5f, 400, 8));
 		a.nextLane = new[] { b };
 		LANRIVEL_CarAI car = Scenes.Car("Car", a);
 		car.laneChange = true;
@@ -128,8 +128,16 @@ public class TrafficTests
 	{
 		LANRIVEL_CarPath a, b;
 		LANRIVEL_CarAI car = LaneChangeScene(out a, out b);
-		Assert.Contains("SUCCESS", RunReasons(car, 10));
+		Assert.Contains("SUCCESS", RunReasons(car, 5));
 		Assert.Same(b, car.path);
+		for (int f = 0; f < 300; f++)
+		{
+			int index = car.CurrentDestIndex;
+			float z = car.transform.position.z;
+			Host.Frame();
+			Assert.InRange(car.CurrentDestIndex - index, 0, 1);
+			Assert.True(car.transform.position.z >= z);
+		}
 		Assert.InRange(car.transform.position.x, 3.0f, 4.0f);
 		Assert.True(car.transform.position.z > 60);
 	}
