@@ -1182,6 +1182,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		target = null;
 		// 前方の検知帯と、他車のコライダー範囲（自車ローカルのx,z）が交わる最も近い車
 		Region strip = new Region(this);
+		Transform frame = GetComponentsInChildren<MeshCollider>()[0].transform;
 		for (int i = 0; i < aiList.Count; i++)
 		{
 			LANRIVEL_CarAI other = aiList[i];
@@ -1199,7 +1200,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 				Bounds b = other.colliders[j].bounds;
 				for (int k = 0; k < 4; k++)
 				{
-					Vector3 p = transform.InverseTransformPoint(new Vector3(k < 2 ? b.min.x : b.max.x, b.center.y, k % 2 == 0 ? b.min.z : b.max.z));
+					Vector3 p = frame.InverseTransformPoint(new Vector3(k < 2 ? b.min.x : b.max.x, b.center.y, k % 2 == 0 ? b.min.z : b.max.z));
 					if (area == null)
 					{
 						area = new Region(new Vector2(p.x, p.z), new Vector2(p.x, p.z));

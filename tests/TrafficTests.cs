@@ -81,6 +81,7 @@ public class TrafficTests
 		Scenes.Car("Beside", side, 1, 0);
 		LANRIVEL_CarAI car = Scenes.Car("Car", lane);
 		car.detectDistance = 20;
+		car.GetComponentInChildren<MeshCollider>().transform.localPosition += Vector3.forward;
 
 		float passing = 0;
 		for (int f = 0; f < 60 * 20; f++)
@@ -89,8 +90,8 @@ public class TrafficTests
 			if (Mathf.Abs(car.transform.position.z - 30) < 1) passing = Speed(car);
 		}
 		Assert.True(passing > 8);
-		float gap = (front.transform.position.z - 2) - (car.transform.position.z + 2);
-		Assert.InRange(gap, car.stopDistance - 1, car.stopDistance + 2);
+		float gap = (front.transform.position.z - 2) - (car.transform.position.z + 1 + 2);
+		Assert.InRange(gap, car.stopDistance, car.stopDistance + 1);
 		Assert.True(Speed(car) < 0.3f);
 
 		front.maxSpeed = 10;
