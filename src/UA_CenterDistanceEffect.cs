@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Distance and position of the point seen at the screen centre; the orbit mode turns about it and
-/// scales its panning by the distance.
+/// Position of the point under the mouse and its depth along the view; the orbit mode turns about it
+/// and scales its panning by the depth.
 /// </summary>
 [RequireComponent(typeof(Camera))]
 public class UA_CenterDistanceEffect : MonoBehaviour
@@ -13,16 +13,17 @@ public class UA_CenterDistanceEffect : MonoBehaviour
 
     public void UpdateDistance()
     {
-        RaycastHit hit = UnityMain.PixelToWorld(GetComponent<Camera>(), new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0.0f));
+        RaycastHit hit = UnityMain.PixelToWorld(GetComponent<Camera>(), Input.mousePosition);
         if (hit.collider != null)
         {
             CenterPosition = hit.point;
-            CenterDistance = (hit.point - transform.position).magnitude;
+            CenterDistance = Vector3.Dot(hit.point - transform.position, transform.forward);
         }
         else
         {
-            // Nothing under the centre: the last distance is kept along the current view.
-            CenterPosition = transform.position + transform.forward * CenterDistance;
+            // Nothing under the mouse: the last depth is kept, at the point under the mouse.
+            Vector3 mouse = Input.mousePosition;
+            CenterPosition = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(mouse.x, mouse.y, CenterDistance));
         }
     }
 }

@@ -108,6 +108,19 @@ public class PlayerTests
 		Host.Run(1);
 		centre.UpdateDistance();
 		Assert.True(centre.CenterDistance < far * 0.9f);
+
+		// An orbit pressed away from the centre keeps the point under the cursor where it was.
+		Camera cam = pc.HeadTransform.GetComponent<Camera>();
+		Vector3 press = new Vector3(1440, 400, 0);
+		RaycastHit hit;
+		Assert.True(Physics.Raycast(cam.ScreenPointToRay(press), out hit));
+		float depth = cam.WorldToScreenPoint(hit.point).z;
+		Scenes.Drag(1, press, press + new Vector3(300, 0, 0), 1);
+		Vector3 seen = cam.WorldToScreenPoint(hit.point);
+		Assert.InRange(pc.transform.eulerAngles.y, 34, 36);
+		Assert.Equal(press.x, seen.x, 0);
+		Assert.Equal(press.y, seen.y, 0);
+		Assert.Equal(depth, seen.z, 1);
 	}
 
 	[Fact]

@@ -110,6 +110,13 @@ namespace UnityEngine
 			Vector3 near = inv.MultiplyPoint(new Vector3(x, y, -1)), far = inv.MultiplyPoint(new Vector3(x, y, 1));
 			return new Ray(near, far - near);
 		}
+		/// <summary>The point under the pixel at the depth pos.z along the camera's forward axis.</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 pos)
+		{
+			Ray ray = ScreenPointToRay(pos);
+			Vector3 forward = transform.forward;
+			return ray.origin + ray.direction * ((pos.z - Vector3.Dot(ray.origin - transform.position, forward)) / Vector3.Dot(ray.direction, forward));
+		}
 
 		/// <summary>No renderer: the target is cleared to the background colour.</summary>
 		public void Render() { if (targetTexture != null) targetTexture.Fill(backgroundColor); }
