@@ -204,12 +204,15 @@ public class RenderTests
 		UA_DepthOfField dof = func.gameObject.AddComponent<UA_DepthOfField>();
 		dof.enabled = false;
 		Host.Frame();
+		Assert.Empty(Host.Blits);
 		func.SetDof_Aperture(2.8f);
-		Assert.Equal(2.8f, dof.ApartureDiameter);
-		Assert.True(dof.enabled);
-		func.SetDof_Aperture(0);
-		Assert.False(dof.enabled);
 		func.SetDof_ApertureCount(6.7f);
-		Assert.Equal(6, dof.ApartureCount);
+		Host.Frame();
+		BlitRecord blit = Assert.Single(Host.Blits);
+		Assert.Equal(2.8f, (float)blit.values["_ApartureDiameter"]);
+		Assert.Equal(6f, (float)blit.values["_ApartureCount"]);
+		func.SetDof_Aperture(0);
+		Host.Frame();
+		Assert.Empty(Host.Blits);
 	}
 }
