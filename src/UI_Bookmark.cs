@@ -92,6 +92,7 @@ public class UI_Bookmark : UI_Custom {
 
 	public override void Change()
 	{
+		base.Change();
 		UA_Jump j = LastAddedButton.GetComponent<UA_Jump>();
 		
 		if( j != null )

@@ -110,15 +110,19 @@ public class CameraTests
 		Host.Frame();
 		Assert.Equal(new[] { "A", "C" }, File.ReadAllLines(file).Select(l => l.Split(',')[0]));
 
-		buttons[2].onClick.Invoke();
+		buttons[0].onClick.Invoke();
 		b.InputText.text = "D";
 		pc.HeadTransform.position = new Vector3(0, 1, 0);
 		b.ChangeButton.onClick.Invoke();
-		Assert.Equal("D,0,1,0", string.Join(",", File.ReadAllLines(file)[1].Split(',').Take(4)));
+		Assert.Equal("D,0,1,0", string.Join(",", File.ReadAllLines(file)[0].Split(',').Take(4)));
+		Assert.Equal("D", buttons[0].GetComponentInChildren<Text>().text);
 
+		buttons[2].GetComponent<UA_Jump>().GetComponent<Button>().onClick.Invoke();
+		Host.Frame();
+		Assert.True((pc.HeadTransform.position - new Vector3(7, 8, 9)).magnitude < 0.01f);
 		buttons[0].GetComponent<UA_Jump>().GetComponent<Button>().onClick.Invoke();
 		Host.Frame();
-		Assert.True((pc.HeadTransform.position - new Vector3(1, 2, 3)).magnitude < 0.01f);
+		Assert.True((pc.HeadTransform.position - new Vector3(0, 1, 0)).magnitude < 0.01f);
 	}
 
 	[Fact]
