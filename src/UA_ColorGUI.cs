@@ -337,7 +337,9 @@ public class UA_ColorGUI : MonoBehaviour
 
 		Vector3 hsv = RGBtoHSV(mat.color.r,mat.color.g,mat.color.b);
 
+		HSlider.value = hsv.x;
 		SSlider.value = hsv.y;
+		VSlider.value = hsv.z;
 		RSlider.value = mat.color.r;
 		GSlider.value = mat.color.g;
 		BSlider.value = mat.color.b;

@@ -115,7 +115,7 @@ public class InterfaceTests
 		Slider[] s;
 		UA_ColorGUI gui = ColorPicker(out s);
 		MeshRenderer box = Scenes.Make<MeshRenderer>("Box");
-		box.sharedMaterial = new Material((Shader)null) { color = new Color(1, 0, 0) };
+		box.sharedMaterial = new Material((Shader)null) { color = new Color(0.2f, 0.4f, 0.8f) };
 		UA_3DUIChangeColorButton open = Scenes.Make<UA_3DUIChangeColorButton>("Open");
 		open.target = box;
 		open.colorGUI = gui;
@@ -124,6 +124,15 @@ public class InterfaceTests
 		Assert.Equal(255 / 256f, ((Texture2D)gui.ColorBar.texture).GetPixel(0, 255).r, 4);
 
 		open.DoClick();
+		Assert.Equal(220 / 360f, s[3].value, 4);
+		Assert.Equal(0.75f, s[4].value, 4);
+		Assert.Equal(0.8f, s[5].value, 4);
+		s[4].value = 0.5f;
+		Assert.Equal(0.4f, box.sharedMaterial.color.r, 4);
+		Assert.Equal(0.8f / 1.5f, box.sharedMaterial.color.g, 4);
+		Assert.Equal(0.8f, box.sharedMaterial.color.b, 4);
+		s[0].value = 1;
+		s[2].value = 0;
 		s[1].value = 1;
 		Assert.Equal(new Color(1, 1, 0), box.sharedMaterial.color);
 		Assert.Equal(1 / 6f, s[3].value, 4);
