@@ -39,7 +39,7 @@ public class UA_AutoPlay : MonoBehaviour {
 	/// Save file name
 	/// screenshots (&digit) will be added when it saves
 	/// </summary>
-	public string Filename="\\MovieCapture\\shot";
+	public string Filename="/MovieCapture/shot";
 	/// <summary>
 	/// Framerate of Movie
 	/// </summary>

@@ -21,7 +21,7 @@ public class UA_CameraFunc : MonoBehaviour
         if (CaptureScreenshot-- == 0)
         {
             // fileを作る。"yyyyMMdd_HHmmss"の部分は撮影された時の日時に置き換わります。 
-            string file = Application.dataPath + @"\ScreenShot\" + "Screenshot" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
+            string file = Application.dataPath + "/ScreenShot/" + "Screenshot" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
 
             string folder = Path.GetDirectoryName(file);
             if( !Directory.Exists(folder) )

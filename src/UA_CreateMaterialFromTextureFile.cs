@@ -21,7 +21,7 @@ public class UA_CreateMaterialFromTextureFile : MonoBehaviour
 	{
 		materialList = new List<Material>();
 
-		string texturePath = Application.dataPath + @"\" + TexturePath + @"\";
+		string texturePath = Application.dataPath + "/" + TexturePath + "/";
 
 		// A missing folder leaves the list empty, and no UA_SetMaterial components are added.
 		if( !Directory.Exists(texturePath) ) return;

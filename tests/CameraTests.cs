@@ -30,7 +30,7 @@ public class CameraTests
 		Assert.False(canvas.enabled);
 		Host.Run(0.2f);
 		Assert.True(canvas.enabled);
-		string png = Directory.GetFiles(dir).Single(f => Path.GetFileName(f).StartsWith("data\\ScreenShot\\Screenshot") && f.EndsWith(".png"));
+		string png = Directory.GetFiles(Path.Combine(dir, "data", "ScreenShot")).Single(f => Path.GetFileName(f).StartsWith("Screenshot") && f.EndsWith(".png"));
 		Texture2D image = new Texture2D(1, 1);
 		Assert.True(image.LoadImage(File.ReadAllBytes(png)));
 		Assert.Equal(128, image.width);

@@ -65,7 +65,7 @@ public class InterfaceTests
 	{
 		string dir = Directory.CreateTempSubdirectory().FullName;
 		Host.DataPath = Path.Combine(dir, "data");
-		string folder = Path.Combine(dir, "data\\ExternalTextures\\");
+		string folder = Path.Combine(dir, "data", "ExternalTextures");
 		Directory.CreateDirectory(folder);
 		File.WriteAllBytes(Path.Combine(folder, "brick.png"), new Texture2D(4, 2).EncodeToPNG());
 		File.WriteAllBytes(Path.Combine(folder, "wood.png"), new Texture2D(8, 8).EncodeToPNG());

@@ -223,9 +223,9 @@ public class PlayerTests
 		Assert.True(Host.QuitCalled);
 		Host.Run(1);
 		Assert.Equal(3, door.transform.position.z, 3);
-		string[] shots = Directory.GetFiles(dir).Select(Path.GetFileName).Where(n => n.StartsWith("data\\MovieCapture\\shot_")).OrderBy(n => n).ToArray();
+		string[] shots = Directory.GetFiles(Path.Combine(dir, "data", "MovieCapture")).Select(Path.GetFileName).Where(n => n.StartsWith("shot_")).OrderBy(n => n).ToArray();
 		Assert.True(shots.Length > 90);
-		Assert.Equal("data\\MovieCapture\\shot_0000.png", shots[0]);
+		Assert.Equal("shot_0000.png", shots[0]);
 	}
 
 	[Fact]
