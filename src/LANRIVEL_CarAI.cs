@@ -1180,7 +1180,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 	{
 		hitDistance = float.MaxValue;
 		target = null;
-		// 前方の検知帯と、他車のコライダー範囲（自車ローカルのx,z）が交わる最も近い車
+		// 前方の検知帯と、他車のコライダー範囲（自車ボディのMeshCollider基準のx,z）が交わる最も近い車
 		Region strip = new Region(this);
 		Transform frame = GetComponentsInChildren<MeshCollider>()[0].transform;
 		for (int i = 0; i < aiList.Count; i++)
