@@ -220,6 +220,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		else if (currentStatus == StatusCode.STOP)
 		{
 			StopAnim();
+			return;
 		}
 
 		SetSpeed();	

@@ -142,10 +142,10 @@ public class LANRIVEL_CarController : MonoBehaviour
 	void FixedUpdate()
 	{
 		//---
-		ti_FL.RotateAroundLocal( Vector3.left, wh_FL.rpm / 60 * Time.deltaTime * -1 * Mathf.PI );
-		ti_FR.RotateAroundLocal( Vector3.left, wh_FR.rpm / 60 * Time.deltaTime * -1 * Mathf.PI );
-		ti_RL.RotateAroundLocal( Vector3.left, wh_RL.rpm / 60 * Time.deltaTime * -1 * Mathf.PI );
-		ti_RR.RotateAroundLocal( Vector3.left, wh_RR.rpm / 60 * Time.deltaTime * -1 * Mathf.PI );
+		ti_FL.RotateAroundLocal( Vector3.left, wh_FL.rpm / 60 * Time.deltaTime * -2 * Mathf.PI );
+		ti_FR.RotateAroundLocal( Vector3.left, wh_FR.rpm / 60 * Time.deltaTime * -2 * Mathf.PI );
+		ti_RL.RotateAroundLocal( Vector3.left, wh_RL.rpm / 60 * Time.deltaTime * -2 * Mathf.PI );
+		ti_RR.RotateAroundLocal( Vector3.left, wh_RR.rpm / 60 * Time.deltaTime * -2 * Mathf.PI );
 		//---
 		var aFL = ti_FL_Parent.localEulerAngles;
 		var aFR = ti_FR_Parent.localEulerAngles;
@@ -170,7 +170,7 @@ public class LANRIVEL_CarController : MonoBehaviour
 		//---領域内に存在しているか
 		var target_pos = transform.position + (Vector3.up * 1.2f);
 		var viewport_pos = Camera.main.WorldToViewportPoint( target_pos );
-		if( viewport_pos.x < 0 || viewport_pos.x > 1 || viewport_pos.y < 0 || viewport_pos.y > 1 )
+		if( viewport_pos.z < 0 || viewport_pos.x < 0 || viewport_pos.x > 1 || viewport_pos.y < 0 || viewport_pos.y > 1 )
 		{
 			return;
 		}

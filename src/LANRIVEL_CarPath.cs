@@ -168,7 +168,7 @@ public class LANRIVEL_CarPath : MonoBehaviour
 			return;
 		}
 		//---次車が出現できる時間的余裕が無い
-		if( this.resetWaitTimeTemp < this.carExistCheckTime )
+		if( this.carExistCheckTimeTemp < this.carExistCheckTime )
 		{
 			return;
 		}

@@ -146,11 +146,11 @@ public class LANRIVEL_CarSpeedController : MonoBehaviour
 		{
 			//---カーブに入った際の最大速度制限
 			var desired_speed = this.DesiredSpeed;
-			// Only steering above +1 degree caps the speed: limit is 5 + 10 × (1 − angle/max),
+			// Steering over 1 degree either way caps the speed: limit is 5 + 10 × (1 − |angle|/max),
 			// e.g. 15 of 30 degrees gives 10 m/s, full lock 5 m/s.
-			if( this.controller.SteeringAngle > 1f )
+			if( Mathf.Abs( this.controller.SteeringAngle ) > 1f )
 			{
-				var ratio = 1f - ( this.controller.wh_FL.steerAngle / this.controller.maxSteeringAngle );
+				var ratio = 1f - ( Mathf.Abs( this.controller.wh_FL.steerAngle ) / this.controller.maxSteeringAngle );
 				var limit_speed = ( 10f * ratio ) + 5f;
 				if( desired_speed > limit_speed )
 				{

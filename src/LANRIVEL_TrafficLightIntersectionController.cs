@@ -90,8 +90,8 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
             int tempSignalIdx = -1;
 
             // Wrapping the shared clock against each timeline works only because Awake made all
-            // totals equal. A total of zero would never leave this loop.
-            while (tempTime > timeLines[i].TotalTime)
+            // totals equal. A total of zero leaves the clock as it is.
+            while (timeLines[i].TotalTime > 0 && tempTime > timeLines[i].TotalTime)
             {
                 tempTime -= timeLines[i].TotalTime;
             }
@@ -183,11 +183,11 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
             // Negative z means the point is behind the camera.
             if (camViewPort.z < 0)
             {
-                return;
+                continue;
             }
             if (camViewPort.x < 0 || camViewPort.x > 1 || camViewPort.y < 0 || camViewPort.y > 1)
             {
-                return;
+                continue;
             }
 
             Vector3 scrPos = Camera.main.WorldToScreenPoint(trafiicPos);

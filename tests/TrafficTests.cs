@@ -27,6 +27,22 @@ public class TrafficTests
 		Assert.True(box.enabled && !box.isTrigger);
 		Host.Run(12);
 		Assert.Equal(Code.BLUE, wall.CurrentStatus);
+
+		// The debug labels go on past a light behind the camera.
+		Host.Clear();
+		Camera cam = Scenes.Make<Camera>("Camera");
+		cam.tag = "MainCamera";
+		ctl = Scenes.Make<LANRIVEL_TrafficLightIntersectionController>("Signal");
+		ctl.timeLines = new[] { Scenes.TimeLine(Scenes.Wall(new Vector3(0, 0, -10)), 10, Code.RED) };
+		ctl.timeLines[0].trafficLights = new[] { ctl.timeLines[0].trafficLights[0], Scenes.Wall(new Vector3(0, 0, 10)) };
+		ctl.DrawGuiText = true;
+		Host.Frame();
+		Assert.Single(Host.GuiTexts);
+
+		// A timeline of zero length does not hold the frame.
+		Host.Clear();
+		Scenes.Make<LANRIVEL_TrafficLightIntersectionController>("Signal").timeLines = new[] { Scenes.TimeLine(Scenes.Wall(Vector3.zero), 0, Code.RED) };
+		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Run(1)).Wait(5000));
 	}
 
 	[Fact]
@@ -53,6 +69,50 @@ public class TrafficTests
 	}
 
 	static float Speed(Component c) { return c.GetComponent<Rigidbody>().velocity.magnitude; }
+
+	[Fact]
+	public void CarWithoutLoopStandsAtItsLaneEnd()
+	{
+		Scenes.Ground();
+		LANRIVEL_CarAI car = Scenes.Car("Car", Scenes.Lane("Lane", Scenes.Straight(0, 60, 30)));
+		car.LoopMode = LANRIVEL_CarAI.LoopModeCode.NO_LOOP;
+		car.isDetectOther = false;
+		Host.Run(12);
+		float z = car.transform.position.z;
+		Host.Run(3);
+		System.Console.WriteLine("DBG " + z + " " + car.transform.position.z + " " + Speed(car) + " " + car.GetComponent<LANRIVEL_CarSpeedController>().DesiredSpeed + " " + car.CurrentDestIndex);
+		Assert.True(z > 55);
+		Assert.True(Speed(car) < 0.3f);
+		Assert.InRange(car.transform.position.z - z, -0.1f, 0.1f);
+	}
+
+	[Fact]
+	public void CurveLimitsSpeedOnLeftTurns()
+	{
+		Scenes.Ground();
+		LANRIVEL_CarController car = SceneParts.CarBody("Car");
+		car.gameObject.AddComponent<LANRIVEL_CarSpeedController>().DesiredSpeed = 30;
+		Host.Frame();
+		car.SteeringAngle = -car.maxSteeringAngle;
+		Host.Run(8);
+		Assert.InRange(Speed(car), 3, 5.5f);
+	}
+
+	[Fact]
+	public void TyresTurnAtWheelSpeedAndTheLabelNeedsTheCarInView()
+	{
+		Scenes.Ground();
+		LANRIVEL_CarController car = SceneParts.CarBody("Car");
+		car.DrawGuiText = true;
+		Scenes.Make<Camera>("Camera", new Vector3(0, 1.2f, 10)).tag = "MainCamera";
+		Host.Frame();
+		Assert.Empty(Host.GuiTexts);
+
+		car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 2);
+		Quaternion before = car.ti_RL.localRotation;
+		Host.Frame(0.02f);
+		Assert.InRange(Quaternion.Angle(before, car.ti_RL.localRotation), 6.3f, 6.8f);
+	}
 
 	[Fact]
 	public void CarStandsAtARedWallAndGoesOnBlue()
