@@ -14,7 +14,7 @@ public class LANRIVEL_ViewPoint : MonoBehaviour
 		void Update ()
 		{
 				// This holds the quaternion components as text in x,y,z,w order and is refreshed
-				// every frame.
-				quat = transform.rotation.x + "," + transform.rotation.y + "," + transform.rotation.z + "," + transform.rotation.w;
+				// every frame, in the invariant culture.
+				quat = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w);
 		}
 }

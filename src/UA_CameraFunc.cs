@@ -33,13 +33,13 @@ public class UA_CameraFunc : MonoBehaviour
             Application.CaptureScreenshot(file, CaptureSize);
 
 			// The pose sits beside the image with the same name and a .txt extension: position on
-			// the first line, Euler angles in degrees on the second.
+			// the first line, Euler angles in degrees on the second, in the invariant culture.
 			FileInfo Finfo = new FileInfo( file.Replace(@".png",".txt") );
 			using(StreamWriter sw = new StreamWriter(Finfo.FullName,false)){
 				Vector3 P = transform.position;
 				Vector3 R = transform.rotation.eulerAngles;
-				sw.WriteLine( "" + P.x + "," + P.y + "," + P.z );
-				sw.WriteLine( "" + R.x + "," + R.y + "," + R.z );
+				sw.WriteLine( string.Format( System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", P.x, P.y, P.z ) );
+				sw.WriteLine( string.Format( System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", R.x, R.y, R.z ) );
 			}
 
         

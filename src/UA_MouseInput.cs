@@ -89,8 +89,12 @@ public class UA_MouseInput : UA_InputModeBase
 
     void ButtonUp(int b)
     {
-        // On release the origin moves to the cursor, so drag reads zero.
-        m_ButtonDownPos = Input.mousePosition;
+        // On release of the last held button the origin moves to the cursor, so drag reads zero;
+        // a button still held keeps its drag.
+        if (System.Array.IndexOf(m_currentButtons, true) < 0)
+        {
+            m_ButtonDownPos = Input.mousePosition;
+        }
     }
 
     void ButtonDown(int b)

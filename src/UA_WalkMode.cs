@@ -78,9 +78,8 @@ public class UA_WalkMode : UA_PlayerControlModeBase
         m_FallVelocity += 9.8f * Time.deltaTime;
         CollisionFlags Flags = m_cc.Move(new Vector3(0,-m_FallVelocity,0)*Time.deltaTime);
 
-        // The reset needs a floor-only contact; a frame that also touches a side keeps
-        // accumulating.
-        if(Flags == CollisionFlags.Below)
+        // Any floor contact resets it, also in a frame that touches a side.
+        if((Flags & CollisionFlags.Below) != 0)
         {
             m_FallVelocity = 0;
         }

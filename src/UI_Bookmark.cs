@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Bookmark list of viewpoints. Each entry is a button plus a line in the save file, in the same
@@ -9,6 +10,9 @@ using System.Collections.Generic;
 public class UI_Bookmark : UI_Custom {
 
 	List<UI_BookmarkData> data;
+	// Set once the whole file is loaded; until then nothing is saved, so a bad line cannot cut the
+	// file short.
+	bool loaded;
 
 	public override void Start ()
     {
@@ -17,27 +21,39 @@ public class UI_Bookmark : UI_Custom {
 		data = new List<UI_BookmarkData>();
 
 		List<string> strList = LoadData();
+		// The head's rotation and the name field are put back once the entries are replayed (the
+		// player sets the head's position again each frame).
+		Transform head = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_HeadTransform;
+		Quaternion headRotation = head ? head.rotation : Quaternion.identity;
+		string inputName = InputText.text;
 
 		for( int i = 0; i < strList.Count; i++ )
 		{
-			// Each line is a name, a position (x,y,z) and a rotation (x,y,z,w); a name containing
-			// a comma shifts the fields.
+			// Each line is a name, a position (x,y,z) and a rotation (x,y,z,w); the numbers are the
+			// last seven fields, so a name may contain commas.
 			string[] str = strList[i].Split(",".ToCharArray());
+			int n = str.Length - 8;
 
 			UI_BookmarkData d = new UI_BookmarkData();
 
-			d.ButtonName = str[0];
-			d.position = new Vector3( float.Parse(str[1]),float.Parse(str[2]),float.Parse(str[3]));
-			d.rotation = new Quaternion( float.Parse(str[4]),float.Parse(str[5]),float.Parse(str[6]),float.Parse(str[7]));
+			d.ButtonName = string.Join(",", str, 0, n + 1);
+			d.position = new Vector3( float.Parse(str[n+1], CultureInfo.InvariantCulture),float.Parse(str[n+2], CultureInfo.InvariantCulture),float.Parse(str[n+3], CultureInfo.InvariantCulture));
+			d.rotation = new Quaternion( float.Parse(str[n+4], CultureInfo.InvariantCulture),float.Parse(str[n+5], CultureInfo.InvariantCulture),float.Parse(str[n+6], CultureInfo.InvariantCulture),float.Parse(str[n+7], CultureInfo.InvariantCulture));
 
 			// Replaying each entry moves the head to the stored pose and then calls Add. Add reads
-			// the pose back, and also rewrites the file each time.
+			// the pose back.
 			InputText.text = d.ButtonName;
 			UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position = d.position;
 			UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation = d.rotation;
 
 			Add();
 		}
+		if( head )
+		{
+			head.rotation = headRotation;
+		}
+		InputText.text = inputName;
+		loaded = true;
 
 	}
     
@@ -93,7 +109,8 @@ public class UI_Bookmark : UI_Custom {
 	public override void Change()
 	{
 		base.Change();
-		UA_Jump j = LastAddedButton.GetComponent<UA_Jump>();
+		UA_ToggleButtonGroup tbg = ContentsHolder.GetComponent<UA_ToggleButtonGroup>();
+		UA_Jump j = tbg.LastSelectedButton ? tbg.LastSelectedButton.GetComponent<UA_Jump>() : null;
 		
 		if( j != null )
 		{
@@ -101,8 +118,6 @@ public class UI_Bookmark : UI_Custom {
 			j.rotation = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation;
 		}
 
-		
-		UA_ToggleButtonGroup tbg = ContentsHolder.GetComponent<UA_ToggleButtonGroup>();
 		
 		if( tbg.LastSelectedButton )
 		{
@@ -129,6 +144,10 @@ public class UI_Bookmark : UI_Custom {
 
 	public void Save()
 	{
+		if( !loaded )
+		{
+			return;
+		}
 		List<string> strList = new List<string>();
 
 		for( int i = 0; i < data.Count; i++ )
@@ -143,8 +162,7 @@ public class UI_Bookmark : UI_Custom {
 }
 
 /// <summary>
-/// ToString uses the current culture, so the same culture must be used when the file is parsed
-/// back.
+/// ToString writes the numbers in the invariant culture, as Start parses them back.
 /// </summary>
 public class UI_BookmarkData
 {
@@ -155,6 +173,6 @@ public class UI_BookmarkData
 
 	public override string ToString ()
 	{
-		return string.Format ("{0},{1},{2},{3},{4},{5},{6},{7}",ButtonName,position.x,position.y,position.z,rotation.x,rotation.y,rotation.z,rotation.w );
+		return string.Format (CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6},{7}",ButtonName,position.x,position.y,position.z,rotation.x,rotation.y,rotation.z,rotation.w );
 	}
 }

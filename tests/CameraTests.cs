@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using StandIn;
@@ -25,18 +26,22 @@ public class CameraTests
 		Canvas canvas = Scenes.Make<Canvas>("UI");
 		Host.Frame();
 
+		// The pose file reads the same under a culture with a decimal comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		func.Screenshot(2);
 		Host.Frame();
 		Assert.False(canvas.enabled);
 		Host.Run(0.2f);
+		CultureInfo.CurrentCulture = culture;
 		Assert.True(canvas.enabled);
 		string png = Directory.GetFiles(Path.Combine(dir, "data", "ScreenShot")).Single(f => Path.GetFileName(f).StartsWith("Screenshot") && f.EndsWith(".png"));
 		Texture2D image = new Texture2D(1, 1);
 		Assert.True(image.LoadImage(File.ReadAllBytes(png)));
 		Assert.Equal(128, image.width);
 		string[] pose = File.ReadAllLines(png.Replace(".png", ".txt"));
-		Assert.Equal(new[] { 1f, 2f, 3f }, pose[0].Split(',').Select(float.Parse));
-		Assert.Equal(new[] { 10f, 20f, 0f }, pose[1].Split(',').Select(v => (float)System.Math.Round(float.Parse(v), 3)));
+		Assert.Equal(new[] { 1f, 2f, 3f }, pose[0].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)));
+		Assert.Equal(new[] { 10f, 20f, 0f }, pose[1].Split(',').Select(v => (float)System.Math.Round(float.Parse(v, CultureInfo.InvariantCulture), 3)));
 
 		// 36 mm at 16:9: 2 * atan(0.5 * 9 / 16) = 31.42 degrees vertically.
 		func.SetCameraFov(36);
@@ -126,11 +131,59 @@ public class CameraTests
 	}
 
 	[Fact]
+	public void BookmarkLoadingKeepsTheViewTheFileAndNamesWithCommas()
+	{
+		string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "bookmarks.txt");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			UA_PlayerController pc;
+			UI_Bookmark b = Bookmarks(file, out pc);
+			Host.Frame();
+			b.ChangeButton.onClick.Invoke();
+			Add(b, pc, "Hall, east", new Vector3(1, 2, 3));
+			pc.HeadTransform.rotation = Quaternion.Euler(0, 90, 0);
+			Add(b, pc, "Roof", new Vector3(4, 5.25f, 6));
+
+			Host.Clear();
+			b = Bookmarks(file, out pc);
+			Host.Frame();
+			Host.Frame();
+			Button[] buttons = b.ContentsHolder.GetComponentsInChildren<Button>();
+			Assert.Equal(new[] { "Hall, east", "Roof" }, buttons.Select(x => x.GetComponentInChildren<Text>().text));
+			Assert.True(Quaternion.Angle(Quaternion.identity, pc.HeadTransform.rotation) < 0.1f);
+			Assert.Equal("", b.InputText.text);
+
+			// Change with no bookmark selected leaves every jump as it was.
+			b.InputText.text = "X";
+			b.ChangeButton.onClick.Invoke();
+			buttons[1].onClick.Invoke();
+			Host.Frame();
+			Assert.True((pc.HeadTransform.position - new Vector3(4, 5.25f, 6)).magnitude < 0.01f);
+
+			// A line that cannot be read stops the load and leaves the file whole.
+			File.WriteAllLines(file, new[] { File.ReadAllLines(file)[0], "", File.ReadAllLines(file)[1] });
+			Host.Clear();
+			b = Bookmarks(file, out pc);
+			Assert.ThrowsAny<System.Exception>(() => Host.Frame());
+			Assert.Equal(3, File.ReadAllLines(file).Length);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void ViewPointKeepsItsRotationAsText()
 	{
 		LANRIVEL_ViewPoint vp = Scenes.Make<LANRIVEL_ViewPoint>("View");
 		vp.transform.rotation = new Quaternion(0, 0.6f, 0, 0.8f);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Host.Frame();
-		Assert.Equal(0 + "," + 0.6f + "," + 0 + "," + 0.8f, vp.quat);
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal("0,0.6,0,0.8", vp.quat);
 	}
 }

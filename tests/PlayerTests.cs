@@ -20,6 +20,13 @@ public class PlayerTests
 		UA_AxisInfo left = pc.GetComponent<UA_PlayerInput>().m_AxisInfo[(int)UA_INPUTAXIS.LEFT];
 		Assert.True(left.m_EnableAxis);
 		Assert.Equal(0.1f, left.m_AxisValue.x, 4);
+		// A press and release of another button leave the held one dragging from that press.
+		Host.SetMouseButton(1, true);
+		Host.Frame();
+		Host.MousePosition = Centre + new Vector3(384, 0, 0);
+		Host.SetMouseButton(1, false);
+		Host.Frame();
+		Assert.Equal(0.1f, left.m_AxisValue.x, 4);
 		Host.SetMouseButton(0, false);
 		Host.Frame();
 		Host.PointerOverUI = true;
