@@ -22,8 +22,9 @@ public class UA_3DUIChangeColorButton : UA_3DUIBase {
 			}
         }
 
-		// Runs even when colorGUI is null, so both colorGUI and target must be assigned.
-		colorGUI.SetMaterial( target.sharedMaterial );
+		// With a picker assigned, target must be assigned too.
+		if (colorGUI != null)
+			colorGUI.SetMaterial( target.sharedMaterial );
 
     }
 }

@@ -73,14 +73,13 @@ public class UA_CreateMaterialFromTextureFile : MonoBehaviour
 
 	byte[] LoadData( string path )
 	{
-		FileStream fs = new FileStream(path,FileMode.Open);
-		
-		byte[] bs = new byte[fs.Length];
-		
-		fs.Read(bs,0,(int)fs.Length);
-		
-		fs.Close();
-		
-		return bs;
+		using( FileStream fs = new FileStream(path,FileMode.Open,FileAccess.Read) )
+		{
+			byte[] bs = new byte[fs.Length];
+			
+			fs.Read(bs,0,(int)fs.Length);
+			
+			return bs;
+		}
 	}
 }

@@ -15,14 +15,14 @@ public class UA_ONOFF : UA_Switch
     public ONOFFMode Mode;
     public List<Transform> TargetList;
     /// <summary>
-    /// The Start call sets objects without updating this field, so a later false evaluation is
-    /// skipped until a true one comes first.
+    /// The state last set on the objects; Start sets it to InitialOn with them.
     /// </summary>
     private bool PreviousOn = false;
     public bool InitialOn = true;
 
     void Start()
     {
+        PreviousOn = InitialOn;
         OnOff(InitialOn);
     }
 

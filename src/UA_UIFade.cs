@@ -5,8 +5,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Fades its images and texts toward MinAlpha while the pointer is over it or over an active
-/// OtherArea, then restores them after StayTime.
+/// Shows its images and texts while the pointer is over it or over an active OtherArea, and fades
+/// them toward MinAlpha once StayTime has passed after the pointer leaves.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
 public class UA_UIFade : MonoBehaviour
@@ -25,8 +25,8 @@ public class UA_UIFade : MonoBehaviour
     private RectTransform rectT = null;
 
     /// <summary>
-    /// Alpha runs from 0 to 1, where 1 means fully visible, so Transparency is its inverse, floored
-    /// at MinAlpha.
+    /// Alpha runs from 0 to 1, where 0 means fully visible; Transparency, the factor each graphic's
+    /// alpha is scaled by, is its inverse, floored at MinAlpha.
     /// </summary>
     private float Alpha;
     public float Transparency
@@ -84,7 +84,7 @@ public class UA_UIFade : MonoBehaviour
 
     void OnEnable()
     {
-        // Re-enabling starts the panel fully visible.
+        // Re-enabling starts the panel faded; it shows while the pointer is over it.
         Alpha = 1.0f;
     }
 
@@ -126,8 +126,8 @@ public class UA_UIFade : MonoBehaviour
         }
         if (!hover)
         {
-            // Fade-back waits until StayTime has passed since the pointer last held the panel
-            // fully faded.
+            // Fading out waits until StayTime has passed since the pointer last held the panel
+            // fully shown.
             if (Time.time > OffEnableTime)
                 Alpha += Time.deltaTime * Speed;
         }

@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Slides the first child by SlideOutPos while the pointer hovers over this rect, and slides it
-/// back after StayTime once the pointer leaves.
+/// Keeps the first child at its resting point while the pointer hovers over this rect, and slides
+/// it out by SlideOutPos once StayTime has passed after the pointer leaves.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
 public class UA_UISlide : MonoBehaviour
@@ -21,8 +21,8 @@ public class UA_UISlide : MonoBehaviour
     private Vector3 StartPos;
 
     /// <summary>
-    /// 1 means resting at StartPos and 0 means fully slid out; it begins at 0, so the child starts
-    /// slid out and returns unless hovered.
+    /// 0 means resting at StartPos and 1 means fully slid out; it begins at 0, so the child starts
+    /// at rest and slides out unless hovered.
     /// </summary>
     private float Alpha;
     private float OffEnableTime;

@@ -31,7 +31,8 @@ public class InterfaceTests
 	[Fact]
 	public void InfoButtonShowsTheMatchingVariantsAndSwapsMaterials()
 	{
-		UA_ONOFF a = Variant("Roof", "A"), b = Variant("Roof", "B");
+		UA_ONOFF a = Variant("Roof", "A"), b = Variant("Roof", "B"), c = Variant("Roof", "C");
+		c.InitialOn = true;
 		MeshRenderer roof = Scenes.Make<MeshRenderer>("Roof");
 		UA_SetMaterial setB = roof.gameObject.AddComponent<UA_SetMaterial>();
 		setB.Key = "Roof";
@@ -40,8 +41,10 @@ public class InterfaceTests
 		Button toA = InfoButton("Roof", "A"), toB = InfoButton("Roof", "B");
 		Host.Frame();
 		Assert.False(a.transform.GetChild(0).gameObject.activeSelf);
+		Assert.True(c.transform.GetChild(0).gameObject.activeSelf);
 		toA.onClick.Invoke();
 		Assert.True(a.transform.GetChild(0).gameObject.activeSelf);
+		Assert.False(c.transform.GetChild(0).gameObject.activeSelf);
 		Assert.False(b.transform.GetChild(0).gameObject.activeSelf);
 		toB.onClick.Invoke();
 		Assert.False(a.transform.GetChild(0).gameObject.activeSelf);
@@ -150,6 +153,10 @@ public class InterfaceTests
 		Host.SetMouseButton(0, false);
 		Assert.Equal(0.75f, s[3].value, 2);
 		Assert.Equal(new Color(0.5f, 0, 1), box.sharedMaterial.color);
+
+		// A button with no picker assigned does nothing.
+		open.colorGUI = null;
+		open.DoClick();
 	}
 
 	[Fact]
