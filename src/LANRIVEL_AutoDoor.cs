@@ -85,17 +85,17 @@ public class LANRIVEL_AutoDoor : MonoBehaviour
 
         if (moveDirection == direction.X)
         {
-            // The offset is added to the stored closed position each frame, so movement does not
-            // accumulate.
-            doorTrans.localPosition = orgPos + doorTrans.transform.right * CurrentOpen;
+            // The offset along the door's own axis, in its parent's space, is added to the stored
+            // closed position each frame, so movement does not accumulate.
+            doorTrans.localPosition = orgPos + doorTrans.localRotation * Vector3.right * CurrentOpen;
         }
         else if (moveDirection == direction.Y)
         {
-            doorTrans.localPosition = orgPos + doorTrans.transform.up * CurrentOpen;
+            doorTrans.localPosition = orgPos + doorTrans.localRotation * Vector3.up * CurrentOpen;
         }
         else if (moveDirection == direction.Z)
         {
-            doorTrans.localPosition = orgPos + doorTrans.transform.forward * CurrentOpen;
+            doorTrans.localPosition = orgPos + doorTrans.localRotation * Vector3.forward * CurrentOpen;
         }
     }
 }

@@ -13,7 +13,7 @@ public class LANRIVEL_CameraFacingBillBoard : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform trans = transform.GetChild(i);
-            if (!trans.GetComponent<Renderer>().isVisible)
+            if (!trans.GetComponent<Renderer>() || !trans.GetComponent<Renderer>().isVisible)
             {
                 continue;
             }

@@ -157,6 +157,8 @@ public class LANRIVEL_Escalator : MonoBehaviour
     // draw spline
     void OnDrawGizmosSelected()
     {
+        // Also set here, so the path is drawn in the editor before Start has run.
+        SetParameter();
         // A local count, separate from the field; 1000 segments need 1001 points.
         int stepCount = 1000;
         Vector3[] points = new Vector3[stepCount + 1];

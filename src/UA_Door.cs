@@ -30,6 +30,7 @@ public class UA_Door : MonoBehaviour {
 	public float StayTime = 1f;
 
     private bool stay;
+    private int inside;
 	private float open;
 	private float StayEndTime;
 	private float CurrentTime;
@@ -177,16 +178,18 @@ public class UA_Door : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Any collider entering holds the doors open while it stays.
+	/// Any collider inside holds the doors open; they close once the last one has left.
 	/// </summary>
 	void OnTriggerEnter(Collider c)
 	{
+        inside++;
         stay = true;
     }
 
     void OnTriggerExit(Collider c)
     {
-        stay = false;
+        inside--;
+        stay = inside > 0;
     }
 
     public void SetOpen( bool open )

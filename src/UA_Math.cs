@@ -16,8 +16,8 @@ public static class UA_Math
 	public static Vector3 RotationMatrixToEulerXYZ(Matrix4x4 mat)
 	{
 		Vector3 XYZ = Vector3.zero;
-		// m00 zero is treated as gimbal lock: Y set to plus or minus 90 degrees and Z to zero.
-		if ( mat.m00 == 0 )
+		// m00 and m10 both zero is gimbal lock: Y set to plus or minus 90 degrees and Z to zero.
+		if ( mat.m00 == 0 && mat.m10 == 0 )
 		{		
 			XYZ.y = (mat.m20 == 1) ? Mathf.PI/2 : -Mathf.PI/2;
 			XYZ.z = 0;

@@ -114,8 +114,7 @@ public class UA_SunLight : MonoBehaviour {
         TimeSlider.value = time;
         DateTime d = new DateTime(Year, Month, Day, Hour, Minute, 0);
 
-        // Day index over 364 or 365, while GetGUI multiplies by 365 or 366, so a round trip can
-        // shift by a day.
+        // Day index over 364 or 365, which GetGUI multiplies back, so December 31 is 1.
         float DayOfYear = (d.DayOfYear - 1) / (DateTime.IsLeapYear(Year) ? 365f : 364f);
         DateSlider.value = DayOfYear;
     }
@@ -132,8 +131,8 @@ public class UA_SunLight : MonoBehaviour {
         int h = (int)Mathf.Floor(R);
         int m = (int)((R - h) * 60);
 
-        // Whole days from January 1; slider value 1 lands on January 1 of the next year.
-        int t = (int)(DateSlider.value * (DateTime.IsLeapYear(Year) ? 366f : 365f));
+        // Whole days from January 1; slider value 1 lands on December 31.
+        int t = Mathf.RoundToInt(DateSlider.value * (DateTime.IsLeapYear(Year) ? 365f : 364f));
 
         DateTime d = new DateTime(Year, 1, 1, h, m, 0) + new TimeSpan(t, 0, 0, 0);
 

@@ -44,7 +44,7 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 		if( xReverse )
 		{
 			xstart = rt.width - 2;
-			xend = 1;
+			xend = 0;
 			loopstep = -1;
 		}
 		
@@ -198,6 +198,7 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 		var msg = tx2.EncodeToPNG();
 		stream.Write(msg,0,msg.Length);
 		stream.Close();
+		Destroy(tx2);
 		
 		// Reset so later rendering does not read from the capture texture.
 		RenderTexture.active = null;

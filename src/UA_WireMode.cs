@@ -20,6 +20,7 @@ public class UA_WireMode : MonoBehaviour {
 		newMesh.uv1 = meshFilter.sharedMesh.uv1;
 		newMesh.uv2 = meshFilter.sharedMesh.uv2;
 		
+		newMesh.subMeshCount = meshFilter.mesh.subMeshCount;
 		for(int i=0 ; i < meshFilter.mesh.subMeshCount; i++){
         	int[] indices = meshFilter.mesh.GetIndices(i);
         	

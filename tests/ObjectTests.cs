@@ -18,6 +18,7 @@ public class ObjectTests
 		zone.isTrigger = true;
 		zone.size = new Vector3(4, 3, 4);
 		door.doorTrans = SceneParts.Child(door.gameObject, "Leaf", Vector3.zero).transform;
+		door.transform.rotation = Quaternion.Euler(0, 90, 0);
 		door.OpenSpeed = 1;
 		Scenes.Make<CharacterController>("Cat", new Vector3(0, 0, 1));
 		CharacterController player = Scenes.Make<CharacterController>("Player", new Vector3(0, 0, 10));
@@ -43,13 +44,19 @@ public class ObjectTests
 		door.ReverseLeft = true;
 		door.ReverseRight = false;
 		CharacterController visitor = Scenes.Make<CharacterController>("Visitor", new Vector3(0, 0, 10));
+		CharacterController second = Scenes.Make<CharacterController>("Second", new Vector3(0, 0, 10));
 		Host.Frame();
 		visitor.transform.position = Vector3.zero;
+		second.transform.position = Vector3.zero;
 		Host.Run(0.5f);
 		Assert.Equal(-0.5f - 0.5f, door.LeftDoor.position.x, 1);
 		Host.Run(1);
 		Assert.Equal(-1.5f, door.LeftDoor.position.x, 3);
 		Assert.Equal(1.5f, door.RightDoor.position.x, 3);
+		// One of two visitors leaving keeps the doors open.
+		second.transform.position = new Vector3(0, 0, 10);
+		Host.Run(2.1f);
+		Assert.Equal(-1.5f, door.LeftDoor.position.x, 3);
 		visitor.transform.position = new Vector3(0, 0, 10);
 		Host.Run(0.9f);
 		Assert.Equal(-1.5f, door.LeftDoor.position.x, 3);
@@ -161,6 +168,7 @@ public class ObjectTests
 		Transform behind = SceneParts.Child(board.gameObject, "Behind", new Vector3(20, 0, 0)).transform;
 		behind.gameObject.AddComponent<MeshRenderer>();
 		LANRIVEL_CameraFacingBillBoard facing = Scenes.Make<LANRIVEL_CameraFacingBillBoard>("Facing");
+		SceneParts.Child(facing.gameObject, "EmptyGroup", Vector3.zero);
 		Transform sign = SceneParts.Child(facing.gameObject, "Sign", new Vector3(0, 0, 3)).transform;
 		sign.gameObject.AddComponent<MeshRenderer>();
 		LANRIVEL_FollowObject follow = Scenes.Make<LANRIVEL_FollowObject>("Follower", new Vector3(0, 7, 0));
@@ -222,6 +230,11 @@ public class ObjectTests
 		Assert.Equal(new Vector3(1.5f, 2.5f, 3.5f), mc.NearestVertexTo(new Vector3(5, 5, 5)));
 		Assert.Same(push.GetComponent<SphereCollider>(), UnityMain.PixelToWorld(cam, new Vector3(960, 540, 0)).collider);
 		Assert.Equal(new Vector3(10, 20, 30), UA_Math.QuaternionToEulerXYZ(Quaternion.AngleAxis(30, Vector3.forward) * Quaternion.AngleAxis(20, Vector3.up) * Quaternion.AngleAxis(10, Vector3.right)) * -1);
+		Matrix4x4 quarterTurnZ = Matrix4x4.identity;
+		quarterTurnZ.m00 = quarterTurnZ.m11 = 0;
+		quarterTurnZ.m01 = -1;
+		quarterTurnZ.m10 = 1;
+		Assert.Equal(new Vector3(0, 0, -Mathf.PI / 2), UA_Math.RotationMatrixToEulerXYZ(quarterTurnZ));
 	}
 
 	static UA_SunLight Sun(int hour)
@@ -252,6 +265,11 @@ public class ObjectTests
 		Assert.Equal(15, sun.Hour);
 		Assert.Equal(30, sun.Minute);
 		Assert.Equal("2020年06月21日　15時30分", sun.DateTimeString.text);
+
+		sun.Month = 12;
+		sun.Day = 31;
+		Host.Frame();
+		Assert.Equal("2020年12月31日　15時30分", sun.DateTimeString.text);
 	}
 
 	[Fact]
@@ -302,7 +320,10 @@ public class ObjectTests
 		uv.scrollSpeed = new Vector2(0.5f, -0.25f);
 		UA_WireMode wire = Scenes.Make<UA_WireMode>("Wire");
 		wire.gameObject.AddComponent<MeshRenderer>();
-		wire.gameObject.AddComponent<MeshFilter>().sharedMesh = SceneParts.BoxMesh(Vector3.one);
+		Mesh box = SceneParts.BoxMesh(Vector3.one);
+		box.subMeshCount = 2;
+		box.SetIndices(new[] { 0, 1, 2 }, MeshTopology.Triangles, 1);
+		wire.gameObject.AddComponent<MeshFilter>().sharedMesh = box;
 		wire.material = new Material((Shader)null) { name = "Lines" };
 		Host.Run(3);
 		Color w = Shader.GetGlobalColor("_Wind");
@@ -316,6 +337,7 @@ public class ObjectTests
 		Assert.Equal(MeshTopology.Lines, mesh.GetTopology(0));
 		Assert.Equal(new[] { 0, 1, 1, 2, 2, 0, 0, 2, 2, 3, 3, 0 }, mesh.GetIndices(0).Take(12));
 		Assert.Equal(72, mesh.GetIndices(0).Length);
+		Assert.Equal(new[] { 0, 1, 1, 2, 2, 0 }, mesh.GetIndices(1));
 		Assert.Same(wire.material, wire.GetComponent<Renderer>().sharedMaterial);
 	}
 
@@ -376,6 +398,7 @@ public class ObjectTests
 		Assert.Equal(0, tex.GetPixel(8, 10).a);
 		capture.Dilate(tex, true);
 		Assert.Equal(0.1f, tex.GetPixel(8, 10).a);
+		Assert.Equal(0.1f, tex.GetPixel(1, 10).a);
 		Assert.Equal(1, tex.GetPixel(10, 10).a);
 	}
 }

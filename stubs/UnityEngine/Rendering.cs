@@ -210,20 +210,30 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public Vector2[] uv1 = new Vector2[0];
 		public Vector2[] uv2 = new Vector2[0];
-		List<int[]> m_Indices = new List<int[]>();
-		List<MeshTopology> m_Topology = new List<MeshTopology>();
+		List<int[]> m_Indices = new List<int[]> { new int[0] };
+		List<MeshTopology> m_Topology = new List<MeshTopology> { MeshTopology.Triangles };
 
 		public int[] triangles
 		{
 			get { return m_Indices.Count > 0 ? (int[])m_Indices[0].Clone() : new int[0]; }
 			set { m_Indices = new List<int[]> { (int[])value.Clone() }; m_Topology = new List<MeshTopology> { MeshTopology.Triangles }; }
 		}
-		public int subMeshCount { get { return m_Indices.Count; } }
+		public int subMeshCount
+		{
+			get { return m_Indices.Count; }
+			set
+			{
+				while (m_Indices.Count < value) { m_Indices.Add(new int[0]); m_Topology.Add(MeshTopology.Triangles); }
+				m_Indices.RemoveRange(value, m_Indices.Count - value);
+				m_Topology.RemoveRange(value, m_Topology.Count - value);
+			}
+		}
 		public int[] GetIndices(int submesh) { return (int[])m_Indices[submesh].Clone(); }
 		public MeshTopology GetTopology(int submesh) { return m_Topology[submesh]; }
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh)
 		{
-			while (m_Indices.Count <= submesh) { m_Indices.Add(new int[0]); m_Topology.Add(MeshTopology.Triangles); }
+			// As the engine does, a submesh past subMeshCount is refused.
+			if (submesh >= m_Indices.Count) { Debug.LogError("Mesh.SetIndices: submesh " + submesh + " is out of range"); return; }
 			m_Indices[submesh] = (int[])indices.Clone();
 			m_Topology[submesh] = topology;
 		}
