@@ -51,7 +51,7 @@ public class UA_BloomEffect : ImageEffectBase {
 		material.SetFloat ("_BlurSize",BlurSize);
 		
 		// Quality halves the start size per step, e.g. width 1920 at Quality 2 gives 480. Each
-		// later level halves it again, so with a high BlurCount the smallest levels can reach 0.
+		// later level halves it again, down to 1 pixel for a high BlurCount.
 		int wdt = Screen.width/(int)Mathf.Pow(2.0f,Quality);
 		int hgt = Screen.height/(int)Mathf.Pow(2.0f,Quality);
 
@@ -60,8 +60,8 @@ public class UA_BloomEffect : ImageEffectBase {
 		{
 			blooms[i] = RenderTexture.GetTemporary(wdt,hgt,0,RenderTextureFormat.ARGBHalf);	
 			
-			wdt /= 2;
-			hgt /= 2;
+			wdt = Mathf.Max(wdt / 2, 1);
+			hgt = Mathf.Max(hgt / 2, 1);
 		}
 
 		material.SetFloat("_InvMaxIntensity", 1.0f / ToneCurve.length);

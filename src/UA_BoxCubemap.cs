@@ -397,7 +397,7 @@ public class UA_BoxCubemap : MonoBehaviour
 
 	void Render()
 	{
-		for(int i=0;i<transform.childCount;i++)
+		for(int i=transform.childCount-1;i>=0;i--)
 		{
 			DestroyImmediate(transform.GetChild(i).gameObject);
 		}

@@ -95,6 +95,11 @@ public class UA_LocalizedCubemap : ImageEffectBase
 		// effect is enabled.
 		this.camera.depthTextureMode |= DepthTextureMode.DepthNormals;
 	}
+
+	void OnDisable(){
+		// PrevTex is made again on the next frame with screen-space reflection.
+		if(PrevTex) DestroyImmediate(PrevTex);
+	}
 	
 	[ImageEffectOpaque]
 	private void OnRenderImage(RenderTexture source, RenderTexture destination){
@@ -187,13 +192,14 @@ public class UA_LocalizedCubemap : ImageEffectBase
 			
 			material.SetVector("_PixelSize", new Vector4(1.0f/source.width,1.0f/source.height,0,0));
 			Graphics.Blit(destination, tmpBuffer, material, 1);
-			// _PixelSize must match whatever texture the next pass 1 blit reads, here the
-			// 1024x1024 buffer.
+			// _PixelSize must match whatever texture each pass 1 blit reads, here the 1024x1024
+			// buffer and then the source-sized one.
 			material.SetVector("_PixelSize", new Vector4(1.0f/1024.0f,1.0f/1024.0f,0,0)); //TMPBUFFER SIZE
 			Graphics.Blit(tmpBuffer, PrevTex, material, 1);
 			RenderTexture.ReleaseTemporary(tmpBuffer);
 			
 			material.SetMatrix("_SSRPrevViewProj", camera.projectionMatrix*camera.worldToCameraMatrix);
+			material.SetVector("_PixelSize", new Vector4(1.0f/source.width,1.0f/source.height,0,0));
 			Graphics.Blit(tempBuffer, PrevTex, material, 1);	
 			
 

@@ -137,6 +137,9 @@ public class UA_PhysicalSky : MonoBehaviour
 				material9.SetTexture("deltaSSampler", this.DeltaSR);
 				Graphics.Blit(null, this.Inscatter, material9, 0);
 			}
+			// The intermediate tables and the materials are needed only here.
+			foreach (Object o in new Object[] { DeltaE, DeltaSR, DeltaSM, DeltaJ, material, material2, material3, material4, material5, material6, material7, material8, material9, material10 })
+				DestroyImmediate(o);
 			
 			Shader.SetGlobalTexture("transmittanceSampler", this.Transmittance);
 			Shader.SetGlobalTexture("_GInScatter", this.Inscatter);

@@ -67,7 +67,7 @@ public class UA_ShadowCaster : MonoBehaviour {
 	void Update () 
 	{
 	
-		if(shadowparam != null)
+		if(shadowparam != null && TargetCamera != null)
 		{
 			// Height is mapped linearly from minHeight..maxHeight to the min..max rate; Mathf.Lerp
 			// clamps outside it, e.g. height 250 with 0..500 and 3..10 gives 6.5.
@@ -119,6 +119,7 @@ public class UA_ShadowCaster : MonoBehaviour {
 		// ここでRenderTextureの値を確保しておく
 		if( RT == null || RT.width != Resolution )
 		{
+			if( RT != null ) DestroyImmediate( RT );
 			// The transparent caster needs four half-float channels, the others only one distance
 			// channel.
 			if(TransparentShadow)
@@ -147,6 +148,11 @@ public class UA_ShadowCaster : MonoBehaviour {
 		// Shaders read the map and its matrix under ParamName and ParamName + "Matrix".
 		Shader.SetGlobalTexture( ParamName, RT );
 		
+	}
+
+	void OnDestroy()
+	{
+		if( RT != null ) DestroyImmediate( RT );
 	}
 	
 	//	

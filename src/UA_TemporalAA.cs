@@ -41,6 +41,10 @@ public class UA_TemporalAA : ImageEffectBase {
 			// Setting the jitter count to zero stops the projection component from jittering once
 			// this effect is off.
 			m_cameraProjection.JitterCount = 0;
+			// CreateRT makes the buffers again once the effect is back on.
+			if( AccumFrame ) DestroyImmediate( AccumFrame );
+			if( PreviousDepth ) DestroyImmediate( PreviousDepth );
+			if( LowRes ) DestroyImmediate( LowRes );
 		}
 		Vector3 OldPosition;
 

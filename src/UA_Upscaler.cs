@@ -50,6 +50,20 @@ public class UA_Upscaler : MonoBehaviour {
 		MainCam.targetTexture=tex;
 	}
 	
+	void OnEnable() {
+		// Start sets the parent's target the first time; a re-enabled upscaler takes it again.
+		if (MainCam != null) MainCam.targetTexture = tex;
+	}
+
+	void OnDisable() {
+		// The parent draws to the screen again while this camera does not show its texture.
+		if (MainCam != null) MainCam.targetTexture = null;
+	}
+
+	void OnDestroy() {
+		if (tex != null) DestroyImmediate ( tex );
+	}
+
 	void OnRenderImage(RenderTexture source, RenderTexture destination){
 		
 		

@@ -40,6 +40,13 @@ public class RenderTests
 		Texture2D tone = (Texture2D)b[0].values["_TonemapTex"];
 		Assert.Equal(0.5f * 2 / 2, tone.GetPixel(8, 0).r, 3);
 		Assert.Empty(Host.Temporaries);
+
+		// Twelve levels from 1920x1080 stop halving at one pixel.
+		bloom.BlurCount = 12;
+		bloom.Quality = 0;
+		Host.Frame();
+		Assert.Equal(new[] { 1, 1 }, Size(Host.Blits[11].destination));
+		Assert.All(Host.Blits.Where(x => x.values != null && x.values.ContainsKey("_PixelSize")), x => Assert.True(float.IsFinite(((Vector4)x.values["_PixelSize"]).x)));
 	}
 
 	[Fact]
@@ -67,8 +74,13 @@ public class RenderTests
 		// The first jitter sample is Halton(1): (1/3, 1/2), mapped to -1..1 over the screen size.
 		Assert.Equal((2 / 3f - 1) / 1920, cam.projectionMatrix.m02 - plain.m02, 6);
 		Assert.Equal(0, cam.projectionMatrix.m12 - plain.m12, 6);
+		RenderTexture accum = taa.AccumFrame;
 		taa.enabled = false;
 		Assert.Equal(0, projection.JitterCount);
+		Assert.True(accum == null);
+		taa.enabled = true;
+		Host.Frame();
+		Assert.Equal(new[] { 1920, 1080 }, Size(taa.AccumFrame));
 	}
 
 	[Fact]
@@ -89,6 +101,16 @@ public class RenderTests
 		Assert.Equal(new[] { 3840, 2160 }, Size(main.targetTexture));
 		Assert.Same(before, Host.Blits[0].source);
 		Assert.Same(main.targetTexture, Host.Blits[0].destination);
+
+		// Off, the parent draws to the screen; on again, into the texture; destroyed, the texture goes.
+		RenderTexture tex = main.targetTexture;
+		up.enabled = false;
+		Assert.Null(main.targetTexture);
+		up.enabled = true;
+		Assert.Same(tex, main.targetTexture);
+		Object.Destroy(up.gameObject);
+		Host.Frame();
+		Assert.True(tex == null);
 	}
 
 	static UA_BoxCubemap Zone(Vector3 at, float radius, Vector3 box)
@@ -134,7 +156,32 @@ public class RenderTests
 		Assert.Equal(new Vector4(6, 0, 0, 5), m.GetVector("_SphereRegion"));
 		Assert.Equal(new[] { 4, 1, 1, 1, -1 }, Host.Blits.Select(x => x.pass));
 		Assert.Equal(new[] { 512, 512 }, Size(Host.Blits[2].destination));
+		Assert.Equal(new Vector4(1 / 1920f, 1 / 1080f, 0, 0), (Vector4)Host.Blits[3].values["_PixelSize"]);
 		Assert.Empty(Host.Temporaries);
+
+		// The previous-frame texture goes with the effect and comes back with it.
+		RenderTexture previous = Host.Blits[2].destination;
+		lc.enabled = false;
+		Assert.True(previous == null);
+		lc.enabled = true;
+		Host.Frame();
+		Assert.Equal(new[] { 512, 512 }, Size(Host.Blits[2].destination));
+	}
+
+	[Fact]
+	public void CubemapRenderClearsAllItsOldChildren()
+	{
+		MainCamera();
+		UA_BoxCubemap zone = Zone(Vector3.zero, 5, Vector3.zero);
+		// The six-sided box the zone's prefab hands in.
+		zone.SixBox = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		Host.Frame();
+		SceneParts.Child(zone.gameObject, "Old0", Vector3.zero);
+		SceneParts.Child(zone.gameObject, "Old1", Vector3.zero);
+		zone.UpdateRender(0);
+		Host.Frame();
+		Assert.Single(zone.GetComponentsInChildren<Transform>().Where(t => t != zone.transform));
+		Assert.DoesNotContain("Old1", zone.GetComponentsInChildren<Transform>().Select(t => t.name));
 	}
 
 	[Fact]
@@ -155,6 +202,9 @@ public class RenderTests
 		Assert.Equal(6360f, effect.SyncSkySphereMaterial.GetFloat("Rg"));
 		// Nineteen table passes, then the effect's two.
 		Assert.Equal(21, Host.Blits.Count);
+		// The intermediate tables and the materials go once the tables are made.
+		Assert.All(Host.Blits.Take(19), x => Assert.True(x.material == null));
+		Assert.True(Host.Blits[1].destination == null);
 		List<BlitRecord> b = Host.Blits.Skip(19).ToList();
 		Assert.Equal(new[] { 0, 1 }, b.Select(x => x.pass));
 		Assert.Equal(new[] { 960, 540 }, Size(b[0].destination));
@@ -190,8 +240,19 @@ public class RenderTests
 		Assert.Equal(6.5f, shadows.distant.ShadowDistanceRate, 3);
 		Assert.Equal(1, shadows.caster.ShadowDistanceRate);
 
+		// A new resolution drops the old map.
+		RenderTexture distantMap = shadows.distant.RT;
+		shadows.distant.Resolution = 1024;
+		Host.Run(0.5f);
+		Assert.True(distantMap == null);
+		Assert.Equal(1024, shadows.distant.RT.width);
+		shadows.TargetCamera = null;
+		Host.Frame();
+
+		RenderTexture casterMap = shadows.caster.RT;
 		shadows.EnableCastTransparentShadow = false;
 		Host.Frame();
+		Assert.True(casterMap == null);
 		Assert.Null(shadows.caster);
 		Assert.Single(shadows.GetComponentsInChildren<UA_ShadowCaster>());
 		Assert.Equal(Matrix4x4.zero, Shader.GetGlobalMatrix("_TransparentShadowMatrix"));
