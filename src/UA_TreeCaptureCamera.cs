@@ -198,7 +198,7 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 		var msg = tx2.EncodeToPNG();
 		stream.Write(msg,0,msg.Length);
 		stream.Close();
-		Destroy(tx2);
+		DestroyImmediate(tx2);
 		
 		// Reset so later rendering does not read from the capture texture.
 		RenderTexture.active = null;
