@@ -80,7 +80,6 @@ public class TrafficTests
 		Host.Run(12);
 		float z = car.transform.position.z;
 		Host.Run(3);
-		System.Console.WriteLine("DBG " + z + " " + car.transform.position.z + " " + Speed(car) + " " + car.GetComponent<LANRIVEL_CarSpeedController>().DesiredSpeed + " " + car.CurrentDestIndex);
 		Assert.True(z > 55);
 		Assert.True(Speed(car) < 0.3f);
 		Assert.InRange(car.transform.position.z - z, -0.1f, 0.1f);
