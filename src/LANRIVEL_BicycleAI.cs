@@ -91,17 +91,15 @@ using UnityEngine;
 
 			// If this frame's step reaches the waypoint, the rider snaps to it so it never
 			// overshoots.
-			float length2 = moveSpeed * Time.deltaTime;
+			float step = moveSpeed * Time.deltaTime;
 	
-			if(length > length2)
+			if(length > step)
 			{
 				// 次のポジションに向けて移動する
-				Vector3 tempVec = Vector3.MoveTowards(
+				transform.position = Vector3.MoveTowards(
 									transform.position,
 									nextPos,
-									moveSpeed * Time.deltaTime);
-	
-				transform.position = tempVec;
+									step);
 			}else{
 				// ポジションをセット
 				transform.position = nextPos;

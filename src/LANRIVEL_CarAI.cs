@@ -559,8 +559,6 @@ public class LANRIVEL_CarAI : MonoBehaviour
 	{
 		desiredSteeringAngle = GetDesiredSteeringAngle();
 		{
-			float spd = steeringSpeed;
-			
 			if ((desiredSteeringAngle > 0 && controller.SteeringAngle < 0)
 			    || (desiredSteeringAngle < 0 && controller.SteeringAngle > 0))
 			{// カクつき防止のため、方向転換のときは、いったん0に戻す。
@@ -569,7 +567,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 			
 			// Snaps to the target when it is within one frame's step, so the angle does not swing
 			// back and forth around it.
-			if (Math.Abs(desiredSteeringAngle - controller.SteeringAngle) < spd * Time.deltaTime)
+			if (Math.Abs(desiredSteeringAngle - controller.SteeringAngle) < steeringSpeed * Time.deltaTime)
 			{
 				controller.SteeringAngle = desiredSteeringAngle;
 			}
@@ -577,11 +575,11 @@ public class LANRIVEL_CarAI : MonoBehaviour
 			{
 				if (desiredSteeringAngle - controller.SteeringAngle > 0)
 				{
-					controller.SteeringAngle += spd * Time.deltaTime;
+					controller.SteeringAngle += steeringSpeed * Time.deltaTime;
 				}
 				else
 				{
-					controller.SteeringAngle -= spd * Time.deltaTime;
+					controller.SteeringAngle -= steeringSpeed * Time.deltaTime;
 				}
 			}
 		}
@@ -594,12 +592,11 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		// 加速度を求める　ver 4.3
 		if (DrawGuiText)
 		{
-			float accTemp = spd - prevSpeed;
 			if (speedList.Count == 10)
 			{
 				speedList.RemoveAt(0);
 			}
-			speedList.Add(accTemp);
+			speedList.Add(spd - prevSpeed);
 			// The sum of the last ten speed differences over ten fixed steps gives an average
 			// acceleration. The steps are timed with fixedDeltaTime even though this runs in
 			// Update.
@@ -641,9 +638,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		hitPos_pre.y = 0;
 		Vector3 tirePos = controller.TireCenterFront;
 		tirePos.y = 0;
-		float dist1 = (tirePos - hitPos_pre).magnitude;
-
-		return dist1;
+		return (tirePos - hitPos_pre).magnitude;
 	}
 
 	/// <summary>
@@ -654,10 +649,9 @@ public class LANRIVEL_CarAI : MonoBehaviour
 	Vector3 GetFrontPos()
 	{
 		Collider[] colis = GetComponentsInChildren<Collider>();
-		LANRIVEL_CarController cont = GetComponent<LANRIVEL_CarController>();
 		// The ray starts 10 m ahead and points back at the car, so the first hit is the body's
 		// front face; wheel colliders are skipped.
-		Vector3 rayPos = cont.TireCenterFront + Vector3.up * 0.2f + transform.forward * 10;
+		Vector3 rayPos = controller.TireCenterFront + Vector3.up * 0.2f + transform.forward * 10;
 		RaycastHit hit;
 		bool isHit = false;
 		Vector3 hitPos = Vector3.zero;
@@ -694,7 +688,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		// axis keeps the largest single collider, not the combined size.
 		transform.rotation = Quaternion.identity;
 		Collider[] colis = GetComponentsInChildren<Collider>();
-		Vector3 frontCenter = Vector3.zero;
+		Vector3 size = Vector3.zero;
 		for (int i = 0; i < colis.Length; i++)
 		{
 			if (colis[i] is WheelCollider)
@@ -702,21 +696,21 @@ public class LANRIVEL_CarAI : MonoBehaviour
 				continue;
 			}
 			Bounds b = colis[i].bounds;
-			if (frontCenter.x < b.size.x)
+			if (size.x < b.size.x)
 			{
-				frontCenter.x = b.size.x;
+				size.x = b.size.x;
 			}
-			if (frontCenter.y < b.size.y)
+			if (size.y < b.size.y)
 			{
-				frontCenter.y = b.size.y;
+				size.y = b.size.y;
 			}
-			if (frontCenter.z < b.size.z)
+			if (size.z < b.size.z)
 			{
-				frontCenter.z = b.size.z;
+				size.z = b.size.z;
 			}
 		}
 		transform.rotation = orgRot;
-		return frontCenter;
+		return size;
 	}
 
 	/// <summary>
@@ -727,12 +721,12 @@ public class LANRIVEL_CarAI : MonoBehaviour
 
 		float hitDistance;
 		LANRIVEL_CarAI target;
-		bool hit = DetectCarAI_ver1(out hitDistance, out target);
+		bool hit = DetectCarAI(out hitDistance, out target);
 		
 		// もっと信号が近いなら
 		if (hitDistance != -1)
 		{
-			float dist = DetectSignal2();
+			float dist = DetectSignalOnLane();
 			// The signal replaces the car hit only when it is nearer, and it has no target, so the
 			// relative speed becomes 0.
 			if (dist != float.MaxValue && hitDistance > dist)
@@ -1056,17 +1050,16 @@ public class LANRIVEL_CarAI : MonoBehaviour
 			return 0;
 		}
 
-		float deltaAng_OVA;
-		deltaAng_OVA = Vector3.Angle(this.transform.forward, otherAI.transform.forward);
+		float deltaAng_OVA = Vector3.Angle(this.transform.forward, otherAI.transform.forward);
 
-		float relAng_OVA = otherAI.GetComponent<Rigidbody>().velocity.magnitude * (float)Math.Cos(deltaAng_OVA * Math.PI / 180);
+		float otherSpeed = otherAI.GetComponent<Rigidbody>().velocity.magnitude * (float)Math.Cos(deltaAng_OVA * Math.PI / 180);
 		// Other cars slower than a third of maxSpeed along our heading, or moving against it,
 		// count as 0, which is treated as standing still.
-		if (relAng_OVA < maxSpeed / 3)
+		if (otherSpeed < maxSpeed / 3)
 		{
 			return 0;
 		}
-		return relAng_OVA;
+		return otherSpeed;
 	}
 
 	/// <summary>
@@ -1079,8 +1072,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 
 		Vector3 selfSpd = transform.forward;
 
-		float deltaAng_OVA;
-		deltaAng_OVA = Vector3.Angle(this.transform.forward, otherAI.transform.forward);
+		float deltaAng_OVA = Vector3.Angle(this.transform.forward, otherAI.transform.forward);
 
 		Vector3 otherSpd = selfSpd * maxSpeed * (float)Math.Cos(deltaAng_OVA * Math.PI / 180);
 		return otherSpd;
@@ -1096,8 +1088,8 @@ public class LANRIVEL_CarAI : MonoBehaviour
 			// 車が正面にある信号のみ
 			float dist = (controller.TireCenterFront - sig.transform.position).sqrMagnitude;
 			float ang = Vector3.Angle(transform.forward, sig.transform.position - controller.TireCenterFront);
-			// The value is a squared distance, so 900 means within 30 m.
-			if (ang > 90 || dist > 900)
+			// The value is a squared distance, compared with the squared signal range.
+			if (ang > 90 || dist > detectSignalDistance * detectSignalDistance)
 			{
 				continue;
 			}
@@ -1139,7 +1131,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		return;
 	}
 
-	float DetectSignal2()
+	float DetectSignalOnLane()
 	{
 		
 		// The walls are found by mileage, so WallDistList must be sorted ascending; only the first
@@ -1177,7 +1169,7 @@ public class LANRIVEL_CarAI : MonoBehaviour
 		return float.MaxValue;
 	}
 	
-	bool DetectCarAI_ver1(out float hitDistance, out LANRIVEL_CarAI target)
+	bool DetectCarAI(out float hitDistance, out LANRIVEL_CarAI target)
 	{
 		hitDistance = float.MaxValue;
 		target = null;

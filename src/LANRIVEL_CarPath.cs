@@ -64,7 +64,7 @@ public class LANRIVEL_CarPath : MonoBehaviour
 	private float resetWaitTimeTemp;
 	private float carExistCheckTimeTemp;
 	private bool isCarExists;
-	private float checkCarExistDistance2;
+	private float checkCarExistDistanceSqr;
 	private Vector3 origin;
 
 	void Awake()
@@ -73,7 +73,7 @@ public class LANRIVEL_CarPath : MonoBehaviour
 		// checkCarExistDistance, and moves of waypoint 0 after Awake, are not picked up.
 		this.path = this.GetComponent<LANRIVEL_PathBase>();
 		//---
-		this.checkCarExistDistance2 = Mathf.Pow( this.checkCarExistDistance, 2f );
+		this.checkCarExistDistanceSqr = Mathf.Pow( this.checkCarExistDistance, 2f );
 		//---
 		this.origin = this.path.waypoints.GetWorldPos( 0, this.transform );
 		//---
@@ -261,7 +261,7 @@ public class LANRIVEL_CarPath : MonoBehaviour
 				continue;
 			}
 			//---指定距離内に車が存在するか
-			if( ( this.origin - this.aiList[i].transform.position ).sqrMagnitude < this.checkCarExistDistance2 )
+			if( ( this.origin - this.aiList[i].transform.position ).sqrMagnitude < this.checkCarExistDistanceSqr )
 			{
 				return true;
 			}

@@ -27,11 +27,11 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
     // デバッグ用
     private float[] leftTime;
 
-    private float tempTime = 0;
+    private float elapsedTime = 0;
 
     void Awake()
     {
-        // All timelines share one clock, tempTime, so their total durations must match or they
+        // All timelines share one clock, elapsedTime, so their total durations must match or they
         // drift out of phase.
         if (timeLines.Length == 0)
         {
@@ -82,7 +82,7 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
         }
 
         // 絶対時間を加算する。
-        tempTime += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
         // 信号機のタイムラインを分岐する
         for (int i = 0; i < timeLines.Length; i++)
@@ -91,13 +91,13 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
 
             // Wrapping the shared clock against each timeline works only because Awake made all
             // totals equal. A total of zero leaves the clock as it is.
-            while (timeLines[i].TotalTime > 0 && tempTime > timeLines[i].TotalTime)
+            while (timeLines[i].TotalTime > 0 && elapsedTime > timeLines[i].TotalTime)
             {
-                tempTime -= timeLines[i].TotalTime;
+                elapsedTime -= timeLines[i].TotalTime;
             }
-            float tempInterval = tempTime;
+            float tempInterval = elapsedTime;
 
-            // Walks cumulative intervals: with 10, 3 and 12 seconds and tempTime 14.2, phase 2 is
+            // Walks cumulative intervals: with 10, 3 and 12 seconds and elapsedTime 14.2, phase 2 is
             // active and leftTime is 10.8.
             for (int j = 0; j < timeLines[i].timeLine.Length; j++)
             {
@@ -177,9 +177,9 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
     {
         for (int i = 0; i < timeLines[idx].trafficLights.Length; i++)
         {
-            Vector3 trafiicPos = timeLines[idx].trafficLights[i].transform.position;
+            Vector3 trafficPos = timeLines[idx].trafficLights[i].transform.position;
 
-            Vector3 camViewPort = Camera.main.WorldToViewportPoint(trafiicPos);
+            Vector3 camViewPort = Camera.main.WorldToViewportPoint(trafficPos);
             // Negative z means the point is behind the camera.
             if (camViewPort.z < 0)
             {
@@ -190,7 +190,7 @@ public class LANRIVEL_TrafficLightIntersectionController : MonoBehaviour
                 continue;
             }
 
-            Vector3 scrPos = Camera.main.WorldToScreenPoint(trafiicPos);
+            Vector3 scrPos = Camera.main.WorldToScreenPoint(trafficPos);
             float x = scrPos.x;
             // Screen y starts at the bottom, GUI y at the top.
             float y = Screen.height - scrPos.y;

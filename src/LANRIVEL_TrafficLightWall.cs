@@ -33,9 +33,9 @@ public class LANRIVEL_TrafficLightWall : LANRIVEL_TrafficLightBase
             return;
         }
 
-        Vector3 trafiicPos = transform.position;
+        Vector3 trafficPos = transform.position;
 
-        Vector3 camViewPort = Camera.main.WorldToViewportPoint(trafiicPos);
+        Vector3 camViewPort = Camera.main.WorldToViewportPoint(trafficPos);
         if (camViewPort.z < 0)
         {
             return;
@@ -45,7 +45,7 @@ public class LANRIVEL_TrafficLightWall : LANRIVEL_TrafficLightBase
             return;
         }
 
-        Vector3 scrPos = Camera.main.WorldToScreenPoint(trafiicPos);
+        Vector3 scrPos = Camera.main.WorldToScreenPoint(trafficPos);
         float x = scrPos.x;
         // GUI y runs downward, screen y upward.
         float y = Screen.height - scrPos.y;

@@ -28,10 +28,10 @@ public class Region
 		var halfLength = ( size.z / 2 ) + 0.1f;
 		// Strip from the car's front end reaching detectDistance ahead, widened 0.1 per side; e.g.
 		// width 1.8 gives halfWidth 1.0.
-		var LeftZLocal = halfLength + localcenter.z + ai.detectDistance;
+		var farZLocal = halfLength + localcenter.z + ai.detectDistance;
 		var originZLocal = halfLength + localcenter.z ;
 
-		LeftTop = new Vector2( -halfWidth, LeftZLocal);
+		LeftTop = new Vector2( -halfWidth, farZLocal);
 		RightBottom = new Vector2( halfWidth, originZLocal );
 	}
 
