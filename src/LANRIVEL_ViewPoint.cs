@@ -9,7 +9,7 @@ public class LANRIVEL_ViewPoint : MonoBehaviour
 				FLY_OR_ORBIT,
 				ANY
 		}
-		public LANRIVEL_ViewPoint.DefaultModeCode DefaultMode = LANRIVEL_ViewPoint.DefaultModeCode.ANY;
+		public DefaultModeCode DefaultMode = DefaultModeCode.ANY;
 		
 		void Update ()
 		{

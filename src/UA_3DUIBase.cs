@@ -30,7 +30,7 @@ public class UA_3DUIBase : MonoBehaviour {
 
     void Update()
     {
-        Transform Head = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_HeadTransform;
+        Transform Head = UA_GlobalPlayerInfo.Instance.m_HeadTransform;
         if (Head == null)
         {
             return;

@@ -201,7 +201,6 @@ public class UA_AutoPlay : MonoBehaviour {
 					Directory.CreateDirectory (savePath);
 				}
 				
-				FileInfo file = new System.IO.FileInfo (filepath);
 				if (filepath != null && filepath.Length > 0) {		
 					Application.CaptureScreenshot (filepath, 1);
 					

@@ -67,28 +67,28 @@ public class UA_CameraFunc : MonoBehaviour
 
     public void SetCameraFov(float f)
     {
-        UA_CameraProjectionSetting aa = this.GetComponent<UA_CameraProjectionSetting>();
-        if (aa != null)
+        UA_CameraProjectionSetting projection = this.GetComponent<UA_CameraProjectionSetting>();
+        if (projection != null)
         {
-            aa.SetFovMM( f);
+            projection.SetFovMM( f);
         }
     }
 
     public void SetCameraVShift(float f)
     {
-        UA_CameraProjectionSetting aa = this.GetComponent<UA_CameraProjectionSetting>();
-        if (aa != null)
+        UA_CameraProjectionSetting projection = this.GetComponent<UA_CameraProjectionSetting>();
+        if (projection != null)
         {
-            aa.SetVerticalShift(f);
+            projection.SetVerticalShift(f);
         }
     }
 
     public void SetCameraHShift(float f)
     {
-        UA_CameraProjectionSetting aa = this.GetComponent<UA_CameraProjectionSetting>();
-        if (aa != null)
+        UA_CameraProjectionSetting projection = this.GetComponent<UA_CameraProjectionSetting>();
+        if (projection != null)
         {
-            aa.SetHorizontalShift(f);
+            projection.SetHorizontalShift(f);
         }
     }
 

@@ -118,16 +118,16 @@ public class UA_CameraProjectionSetting : MonoBehaviour
     {
         float HFov = MMtoRad(mm);
 
-        // 57.29578 converts radians to degrees, since fieldOfView is vertical and in degrees.
-        camera.fieldOfView = 57.29578f * HFovToVFov(HFov);
+        // fieldOfView is vertical and in degrees.
+        camera.fieldOfView = Mathf.Rad2Deg * HFovToVFov(HFov);
     }
 
     public float MMtoRad(float f)
     {
         // The width of a 36 mm film frame: 36 mm focal length gives 2*atan(0.5), about 53 degrees
         // horizontally.
-        float aspect = 36f;
-        float RadHFov = 2.0f * Mathf.Atan2(aspect / 2.0f, f);
+        float filmWidth = 36f;
+        float RadHFov = 2.0f * Mathf.Atan2(filmWidth / 2.0f, f);
 
         return RadHFov;
     }
@@ -136,10 +136,10 @@ public class UA_CameraProjectionSetting : MonoBehaviour
     {
         // Uses the screen aspect; at 16:9 a 53 degree horizontal view becomes about 31.5 degrees
         // vertically.
-        float R = (float)Screen.width / (float)Screen.height;
+        float R = (float)Screen.width / Screen.height;
 
-        float sin = 2f * Mathf.Tan( hfov / 2.0f );
-        float a = sin / R;
+        float width = 2f * Mathf.Tan( hfov / 2.0f );
+        float a = width / R;
         float VFOV = 2f * Mathf.Atan2(a/2.0f, 1.0f);
 
         return VFOV;

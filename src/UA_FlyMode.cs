@@ -10,7 +10,7 @@ public class UA_FlyMode : UA_PlayerControlModeBase
         UA_AxisMap axismap)
         : base(cc, head, axismap)
     {
-        m_pc = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc;
+        m_pc = UA_GlobalPlayerInfo.Instance.m_pc;
     }
 
     Vector3 MoveSpeed;

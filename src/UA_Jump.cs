@@ -33,11 +33,11 @@ public class UA_Jump : MonoBehaviour
         }
         if (CameraPos != null)
         {
-            UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.SetCameraPosition(CameraPos);
+            UA_GlobalPlayerInfo.Instance.m_pc.SetCameraPosition(CameraPos);
         }
         else
         {
-            UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.SetCameraPosition(position, rotation);
+            UA_GlobalPlayerInfo.Instance.m_pc.SetCameraPosition(position, rotation);
         }
     }
 }

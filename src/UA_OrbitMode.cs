@@ -14,7 +14,7 @@ public class UA_OrbitMode : UA_PlayerControlModeBase
         UA_AxisMap axismap)
         : base(cc, head, axismap)
     {
-        m_pc = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc;
+        m_pc = UA_GlobalPlayerInfo.Instance.m_pc;
 
         centerDistance = m_head.GetComponent<UA_CenterDistanceEffect>();
         cam = m_head.GetComponent<Camera>();

@@ -141,17 +141,17 @@ public class UA_PlayerCameraAnimation : MonoBehaviour {
 				// Briefly parents the player to the animated object at its previous pose, then
 				// moves that object to its new pose, so the player takes on only this frame's
 				// change and keeps its own offset.
-				Transform originalpar = pc.transform.parent;
-				Vector3 prevPos = t.position;
-				Quaternion prevRot = t.rotation;
+				Transform originalParent = pc.transform.parent;
+				Vector3 newPos = t.position;
+				Quaternion newRot = t.rotation;
 				t.position = PreviousPos;
 				t.rotation = PreviousRot;
 				
 				pc.transform.parent = t;
 				pc.ResetLocalPosition();
-				t.position = prevPos;
-				t.rotation = prevRot;
-				pc.transform.parent = originalpar;
+				t.position = newPos;
+				t.rotation = newRot;
+				pc.transform.parent = originalParent;
 				
 				PreviousPos = t.position;
 				PreviousRot = t.rotation;

@@ -105,10 +105,10 @@ public class UA_PlayerController : MonoBehaviour {
 	void Awake()
 	{
 		// プレイヤー情報登録
-		UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc = this;
+		UA_GlobalPlayerInfo.Instance.m_pc = this;
 		// Set in Awake so that other scripts reading the head transform in their Start already see
 		// it.
-		UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_HeadTransform = HeadTransform;
+		UA_GlobalPlayerInfo.Instance.m_HeadTransform = HeadTransform;
 	}
 
 	// Use this for initialization
@@ -201,7 +201,7 @@ public class UA_PlayerController : MonoBehaviour {
 	{
 		// The body sits below the target by the eye-level offset so the head ends up at the target
 		// point; body gets only the yaw, the head gets the full rotation.
-		transform.position = pos.transform.position - (new Vector3(0, GetEyeLevelOffset(), 0));
+		transform.position = pos.position - (new Vector3(0, GetEyeLevelOffset(), 0));
 		transform.localRotation = Quaternion.Euler(0, pos.rotation.eulerAngles.y, 0);
 		HeadTransform.rotation = pos.rotation;
 	}
@@ -227,7 +227,7 @@ public class UA_PlayerController : MonoBehaviour {
 	public void SetCameraPositionDrive(Transform pos)
 	{
 		// Unlike SetCameraPosition, the head rotation is left unchanged here.
-		transform.position = pos.transform.position - (new Vector3(0, GetEyeLevelOffset(), 0));
+		transform.position = pos.position - (new Vector3(0, GetEyeLevelOffset(), 0));
 		transform.localRotation = Quaternion.Euler(0, pos.rotation.eulerAngles.y, 0);
 	}
 	
@@ -311,18 +311,18 @@ public class UA_PlayerController : MonoBehaviour {
 	{
 		// Walks all 32 Unity layers; a set mask bit enables collision between this object's layer
 		// and that layer, a clear bit disables it.
-		uint bitbaser = 0x1;
+		uint bit = 0x1;
 
 		for ( int index = 0; index < 32; ++index)
 		{
 			// マスクビットが命中している場合
-			bool bitOn = (mask & bitbaser) > 0;
+			bool bitOn = (mask & bit) > 0;
 			// This changes the global collision matrix, so every object on the same layer as the
 			// player is affected too.
 			Physics.IgnoreLayerCollision(this.gameObject.layer, index, !bitOn);
 			
 			// 移動
-			bitbaser = bitbaser << 1;
+			bit = bit << 1;
 		}
 	}
 }

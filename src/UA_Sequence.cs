@@ -11,15 +11,15 @@ public static class UA_Sequence
     private static float Halton(int i, int b)
     {
         float Result = 0.0f;
-        float Dividor = 1.0f / b;
+        float Divisor = 1.0f / b;
 
         while( true )
         {
             int A = i % b;
-            Result += A * Dividor;
+            Result += A * Divisor;
             i = i-A;
             i /= b;
-            Dividor /= b;
+            Divisor /= b;
             if(i==0)
             {
                 break;

@@ -170,7 +170,7 @@ public class UA_TreeGroup : MonoBehaviour {
 			return;
 		
 		// Read each frame because the player registers its head in Awake and may change.
-		PlayerHead = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_HeadTransform;
+		PlayerHead = UA_GlobalPlayerInfo.Instance.m_HeadTransform;
 		
 		SqDistance = (Distance + MaxTreeSize) * (Distance + MaxTreeSize) ;
 		

@@ -6,7 +6,7 @@ public class UA_WalkMode : UA_PlayerControlModeBase
 {
     UA_PlayerController m_pc;
     Vector3 m_localPlatformPoint;
-    Vector3 m_globalPlatformPont;
+    Vector3 m_globalPlatformPoint;
     Quaternion m_localPlatformRot;
     Quaternion m_globalPlatformRot;
     float m_FallVelocity = 0.0f;
@@ -17,7 +17,7 @@ public class UA_WalkMode : UA_PlayerControlModeBase
         UA_AxisMap axismap)
         : base(cc, head, axismap)
     {
-        m_pc = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc;
+        m_pc = UA_GlobalPlayerInfo.Instance.m_pc;
     }
  
     Vector3 MoveSpeed;
@@ -96,7 +96,7 @@ public class UA_WalkMode : UA_PlayerControlModeBase
         if (m_platform != null)
         {
             Vector3 newGlobalPlatformPoint = m_platform.TransformPoint(m_localPlatformPoint);
-            Vector3 moveDelta = newGlobalPlatformPoint - m_globalPlatformPont;
+            Vector3 moveDelta = newGlobalPlatformPoint - m_globalPlatformPoint;
             if (moveDelta != Vector3.zero)
             {
                 m_cc.Move(moveDelta);
@@ -113,7 +113,7 @@ public class UA_WalkMode : UA_PlayerControlModeBase
     {
         if (m_platform != null)
         {
-            m_globalPlatformPont = m_cc.transform.position;
+            m_globalPlatformPoint = m_cc.transform.position;
             m_localPlatformPoint = m_platform.InverseTransformPoint(m_cc.transform.position);
 
             m_globalPlatformRot = m_cc.transform.rotation;

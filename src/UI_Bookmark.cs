@@ -23,7 +23,7 @@ public class UI_Bookmark : UI_Custom {
 		List<string> strList = LoadData();
 		// The head's rotation and the name field are put back once the entries are replayed (the
 		// player sets the head's position again each frame).
-		Transform head = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_HeadTransform;
+		Transform head = UA_GlobalPlayerInfo.Instance.m_HeadTransform;
 		Quaternion headRotation = head ? head.rotation : Quaternion.identity;
 		string inputName = InputText.text;
 
@@ -43,8 +43,8 @@ public class UI_Bookmark : UI_Custom {
 			// Replaying each entry moves the head to the stored pose and then calls Add. Add reads
 			// the pose back.
 			InputText.text = d.ButtonName;
-			UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position = d.position;
-			UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation = d.rotation;
+			UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.position = d.position;
+			UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.rotation = d.rotation;
 
 			Add();
 		}
@@ -65,15 +65,15 @@ public class UI_Bookmark : UI_Custom {
 		
 		if( j != null )
 		{
-			j.position = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position;
-			j.rotation = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation;
+			j.position = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.position;
+			j.rotation = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.rotation;
         }
 
 		UI_BookmarkData d = new UI_BookmarkData();
 
 		d.ButtonName = InputText.text;
-		d.position = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position;
-		d.rotation = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation;
+		d.position = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.position;
+		d.rotation = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.rotation;
 
 		data.Add(d);
 
@@ -114,8 +114,8 @@ public class UI_Bookmark : UI_Custom {
 		
 		if( j != null )
 		{
-			j.position = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position;
-			j.rotation = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation;
+			j.position = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.position;
+			j.rotation = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.rotation;
 		}
 
 		
@@ -131,8 +131,8 @@ public class UI_Bookmark : UI_Custom {
 
 					// Same one-child offset as in Delete.
 					data[i-1].ButtonName = InputText.text;
-					data[i-1].position = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.position;
-					data[i-1].rotation = UA_Singleton<UA_GlobalPlayerInfo>.Instance.m_pc.HeadTransform.rotation;
+					data[i-1].position = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.position;
+					data[i-1].rotation = UA_GlobalPlayerInfo.Instance.m_pc.HeadTransform.rotation;
 				}
 			}
 		}
