@@ -154,8 +154,8 @@ public class UA_ColorGUI : MonoBehaviour
 		{
 			for( int j = 0; j < tex.height; j++ )
 			{
-				float H = ((float)i)/((float)tex.width);
-				float S = ((float)j)/((float)tex.height);
+				float H = (float)i / tex.width;
+				float S = (float)j / tex.height;
 				float V = 1.0f;
 				
 				// S and V are passed swapped here, so the bar runs from white at the bottom

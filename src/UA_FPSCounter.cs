@@ -36,7 +36,7 @@ public class UA_FPSCounter : MonoBehaviour {
 				sum+=PreviousTimes[i];
 			}
 
-			avgDelta= sum/(float)PreviousTimes.Count;
+			avgDelta= sum/PreviousTimes.Count;
 			prevTime = Time.time;
 		}
 	}

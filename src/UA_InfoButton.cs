@@ -26,6 +26,6 @@ public class UA_InfoButton : MonoBehaviour
 
     private void SetData()
     {
-        UA_Singleton<UA_GlobalTag>.Instance.SetData(Key, Value);
+        UA_GlobalTag.Instance.SetData(Key, Value);
     }
 }

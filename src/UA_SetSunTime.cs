@@ -22,7 +22,7 @@ public class UA_SetSunTime : MonoBehaviour
     void SetTime()
     {
         // Only the first sun found is updated.
-        UA_SunLight sn = FindObjectOfType<UA_SunLight>();
-        sn.SetTime(Year, Month, Day, Hour, Minute);
+        UA_SunLight sun = FindObjectOfType<UA_SunLight>();
+        sun.SetTime(Year, Month, Day, Hour, Minute);
     }
 }

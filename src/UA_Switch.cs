@@ -11,7 +11,7 @@ public class UA_Switch : MonoBehaviour
 
     public bool Evaluate()
     {
-        return UA_Singleton<UA_GlobalTag>.Instance.Evaluate(Key, Value);
+        return UA_GlobalTag.Instance.Evaluate(Key, Value);
     }
 
     void OnEnable()

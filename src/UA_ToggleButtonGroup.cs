@@ -17,7 +17,6 @@ public class UA_ToggleButtonGroup : MonoBehaviour
     // Use this for initialization
     public void Start()
     {
-        Button[] buttons = this.GetComponentsInChildren<Button>();
     }
 
 

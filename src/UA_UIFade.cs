@@ -157,8 +157,6 @@ public class UA_UIFade : MonoBehaviour
 
     private bool HoverCheck()
     {
-        Vector3 mousePos = Input.mousePosition;
-
         bool c = ContainRect(rectT);
 
         // Inactive extra areas are skipped, so only visible companion panels keep this one faded.

@@ -24,7 +24,7 @@ public class UA_UISlide : MonoBehaviour
     /// 0 means resting at StartPos and 1 means fully slid out; it begins at 0, so the child starts
     /// at rest and slides out unless hovered.
     /// </summary>
-    private float Alpha;
+    private float SlideRate;
     private float OffEnableTime;
     public bool ContainRect(RectTransform r)
     {
@@ -55,10 +55,10 @@ public class UA_UISlide : MonoBehaviour
 
         if (hover)
         {
-            Alpha -= Time.deltaTime * Speed;
+            SlideRate -= Time.deltaTime * Speed;
 
             // While hovered at full slide, each frame pushes the return time StayTime further out.
-            if (Alpha < 0)
+            if (SlideRate < 0)
             {
                 OffEnableTime = Time.time + StayTime;
             }
@@ -67,27 +67,24 @@ public class UA_UISlide : MonoBehaviour
         if (!hover)
         {
             if (Time.time > OffEnableTime)
-                Alpha += Time.deltaTime * Speed;
+                SlideRate += Time.deltaTime * Speed;
         }
-        Alpha = Mathf.Clamp01(Alpha);
-        Move(Alpha);
+        SlideRate = Mathf.Clamp01(SlideRate);
+        Move(SlideRate);
     }
 
     private bool HoverCheck()
     {
-
-        Vector3 mousePos = Input.mousePosition;
-        bool c = ContainRect(rectTransform);
-        return c;
+        return ContainRect(rectTransform);
     }
 
-    private void Move(float alpha)
+    private void Move(float rate)
     {
         Vector3 pos = childRectTransform.localPosition;
-        // SlideOutPos is an offset from the rest position; alpha 0 places the child at StartPos
+        // SlideOutPos is an offset from the rest position; rate 1 places the child at StartPos
         // plus SlideOutPos.
-        pos.x = Mathf.Lerp(StartPos.x, SlideOutPos.x + StartPos.x, alpha);
-        pos.y = Mathf.Lerp(StartPos.y, SlideOutPos.y + StartPos.y, alpha);
+        pos.x = Mathf.Lerp(StartPos.x, SlideOutPos.x + StartPos.x, rate);
+        pos.y = Mathf.Lerp(StartPos.y, SlideOutPos.y + StartPos.y, rate);
         childRectTransform.localPosition = pos;
     }
 }

@@ -71,14 +71,14 @@ public class UI_POPUPMenu : MonoBehaviour
 	void buttonClicked( int num )
 	{
 		// Remember whether this panel was open so a second click on the same button closes it.
-		bool b = uiList[num].TargetScale == Vector3.one ? true : false;
+		bool wasOpen = uiList[num].TargetScale == Vector3.one;
 
 		for( int i = 0; i < uiList.Count; i++ )
 		{
 			uiList[i].TargetScale = Vector3.zero;
 		}
 
-		if( !b ) uiList[num].TargetScale = Vector3.one;
+		if( !wasOpen ) uiList[num].TargetScale = Vector3.one;
 	}
 
 	void Update()
@@ -120,13 +120,13 @@ public class UI_POPUPMenu : MonoBehaviour
 			}
 			else
 			{
-				bool b = true;
+				bool allClosed = true;
 
 				for( int i = 0; i < uiList.Count; i++ )
 				{
 					if( uiList[i].MenuUI.localScale.x > 0.01f )
 					{
-						b = false;
+						allClosed = false;
 					}
 
 
@@ -134,7 +134,7 @@ public class UI_POPUPMenu : MonoBehaviour
 
 
 				// The menu shrinks only when every sub-panel has closed.
-				if( b )
+				if( allClosed )
 				{
 					TargetScale = Vector3.zero;
 				}
