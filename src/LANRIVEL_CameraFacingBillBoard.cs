@@ -20,8 +20,7 @@ public class LANRIVEL_CameraFacingBillBoard : MonoBehaviour
 
             // Every child gets the same rotation, facing opposite the camera's view direction
             // rather than toward the camera's position.
-            Quaternion camRot = Quaternion.LookRotation(Camera.main.transform.forward * -1);
-            trans.rotation = camRot;
+            trans.rotation = Quaternion.LookRotation(Camera.main.transform.forward * -1);
         }
     }
 }

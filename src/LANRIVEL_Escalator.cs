@@ -165,9 +165,7 @@ public class LANRIVEL_Escalator : MonoBehaviour
         for (int i = 0; i < stepCount + 1; ++i)
         {
             float percentage = (i * (1.0f / stepCount));
-            Vector3 localPos = GetWorldPosition(percentage);
-
-            points[i] = localPos;
+            points[i] = GetWorldPosition(percentage);
         }
 
         // draw spline
@@ -314,8 +312,7 @@ public class LANRIVEL_Escalator : MonoBehaviour
         Vector3 localPos = GetLocalPosition(percentage);
         // Uses rotation and position only. The transform's scale is not applied, unlike a child's
         // localPosition.
-        localPos = transform.rotation * localPos + transform.position;
-        return localPos;
+        return transform.rotation * localPos + transform.position;
     }
 
     /// <summary>

@@ -24,18 +24,18 @@ public class LANRIVEL_FollowObject : MonoBehaviour {
             // Local mode copies raw local values, so the two objects only line up visually when
             // they share a parent space.
             if(useLocal) {
-                Vector3 newPositon = transform.localPosition;
-                if (!freezePosX) newPositon.x = target.localPosition.x;
-                if (!freezePosY) newPositon.y = target.localPosition.y;
-                if (!freezePosZ) newPositon.z = target.localPosition.z;
-                transform.localPosition = newPositon;
+                Vector3 newPosition = transform.localPosition;
+                if (!freezePosX) newPosition.x = target.localPosition.x;
+                if (!freezePosY) newPosition.y = target.localPosition.y;
+                if (!freezePosZ) newPosition.z = target.localPosition.z;
+                transform.localPosition = newPosition;
 
             } else {
-                Vector3 newPositon = transform.position;
-                if (!freezePosX) newPositon.x = target.position.x;
-                if (!freezePosY) newPositon.y = target.position.y;
-                if (!freezePosZ) newPositon.z = target.position.z;
-                transform.position = newPositon;
+                Vector3 newPosition = transform.position;
+                if (!freezePosX) newPosition.x = target.position.x;
+                if (!freezePosY) newPosition.y = target.position.y;
+                if (!freezePosZ) newPosition.z = target.position.z;
+                transform.position = newPosition;
             } 
 
             // Per-axis Euler copy: values come from eulerAngles, which Unity normalizes, so mixing

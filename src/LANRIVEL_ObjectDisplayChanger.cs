@@ -42,13 +42,13 @@ public class LANRIVEL_ObjectDisplayChanger : MonoBehaviour
 						return;
 				}
 				for (int i = 0; i < transform.childCount; i++) {
-						bool a_bool = false;
+						bool show = false;
 						// Only direct children are compared. A target that is not a child, or
 						// null, hides every child but is still stored as the selection.
 						if (transform.GetChild (i) == trans) {
-								a_bool = true;
+								show = true;
 						}
-						transform.GetChild (i).gameObject.SetActive (a_bool);
+						transform.GetChild (i).gameObject.SetActive (show);
 				}
 				_selectedObject = trans;
 		}

@@ -5,14 +5,14 @@ using System.Collections.Generic;
 
 public class LANRIVEL_UVAnimation : MonoBehaviour
 {
-		Vector2 temp;
+		Vector2 offset;
 		public	Vector2	scrollSpeed = Vector2.zero;
 		List<Renderer> rendererList;
 		public string propertyName = "_MainTex";
 		
 		void Start ()
 		{
-			temp = Vector2.zero;
+			offset = Vector2.zero;
 			rendererList = new List<Renderer>(GetComponentsInChildren<Renderer>());
 			// The object's own Renderer is added only when the children search did not already
 			// return it.
@@ -23,17 +23,17 @@ public class LANRIVEL_UVAnimation : MonoBehaviour
 	
 		void Update ()
 		{
-				temp.x += Time.deltaTime * scrollSpeed.x;
+				offset.x += Time.deltaTime * scrollSpeed.x;
 				// The remainder keeps the offset within one texture repeat so it never grows
 				// without limit. It can be negative when the speed is negative.
-				temp.x = temp.x % 1.0f;
-				temp.y += Time.deltaTime * scrollSpeed.y;
-				temp.y = temp.y % 1.0f;
+				offset.x = offset.x % 1.0f;
+				offset.y += Time.deltaTime * scrollSpeed.y;
+				offset.y = offset.y % 1.0f;
 				
 				for(int i = 0; i < rendererList.Count; ++ i){
 						// Renderer.material gives each renderer its own material copy, so shared
 						// materials are left alone.
-						rendererList [i].material.SetTextureOffset (propertyName, temp);
+						rendererList [i].material.SetTextureOffset (propertyName, offset);
 				}
 		}
 }

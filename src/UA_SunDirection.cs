@@ -64,31 +64,31 @@ public static class UA_SunDirection
 	// 太陽方位角計算
 	private static double 太陽方位角(double Latitude, double h, double sd, double t)
 	{
-		double Height = Math.Asin(Math.Cos(sd) * Math.Sin(t) / Math.Cos(h)) / Math.PI * 180;
-		double Azimath = Math.Atan(Math.Cos(Latitude) * Math.Cos(sd) * Math.Sin(t) / (Math.Sin(Latitude) * Math.Sin(h) - Math.Sin(sd))) / Math.PI * 180;
+		double AsinAzimuth = Math.Asin(Math.Cos(sd) * Math.Sin(t) / Math.Cos(h)) / Math.PI * 180;
+		double Azimuth = Math.Atan(Math.Cos(Latitude) * Math.Cos(sd) * Math.Sin(t) / (Math.Sin(Latitude) * Math.Sin(h) - Math.Sin(sd))) / Math.PI * 180;
 
-		// Atan only covers -90..90 degrees, so the sign of Height chooses the half-circle for
+		// Atan only covers -90..90 degrees, so the sign of AsinAzimuth chooses the half-circle for
 		// 0..360.
-		if (Azimath < 0)
+		if (Azimuth < 0)
 		{
-			if (Height < 0)
+			if (AsinAzimuth < 0)
 			{
-				return 180 + Azimath;
+				return 180 + Azimuth;
 			}
 			else
 			{
-				return 360 + Azimath;
+				return 360 + Azimuth;
 			}
 		}
 		else
 		{
-			if (Height < 0)
+			if (AsinAzimuth < 0)
 			{
-				return Azimath;
+				return Azimuth;
 			}
 			else
 			{
-				return 180 + Azimath;
+				return 180 + Azimuth;
 			}
 		}
 	}

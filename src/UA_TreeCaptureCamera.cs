@@ -61,32 +61,32 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 				if(targetpixel.a == 0.0f)
 				{
 					// CheckArround Pixel
-					int mwicnt = 0;
-					Vector3 mwi = Vector3.zero;
+					int count = 0;
+					Vector3 sum = Vector3.zero;
 					for( int k = -1 ; k < 2 ; k ++)
 					{
 						for( int l = -1 ; l < 2 ; l ++)
 						{
-							Color mwipxl = tex.GetPixel(i + k , j + l);
-							if( mwipxl.a != 0.0f)
+							Color neighbour = tex.GetPixel(i + k , j + l);
+							if( neighbour.a != 0.0f)
 							{
-								mwi.x += mwipxl.r;
-								mwi.y += mwipxl.g;
-								mwi.z += mwipxl.b;
-								mwicnt ++;
+								sum.x += neighbour.r;
+								sum.y += neighbour.g;
+								sum.z += neighbour.b;
+								count ++;
 							}
 						}
 					}
 					
-					if( mwicnt != 0)
+					if( count != 0)
 					{
-						mwi.x /= mwicnt;
-						mwi.y /= mwicnt;
-						mwi.z /= mwicnt;
+						sum.x /= count;
+						sum.y /= count;
+						sum.z /= count;
 						
 						// Alpha 0.1 marks filled pixels as non-zero so later passes treat them as
 						// sources.
-						tex.SetPixel(i,j, new Color(mwi.x,mwi.y,mwi.z,0.1f));
+						tex.SetPixel(i,j, new Color(sum.x,sum.y,sum.z,0.1f));
 					}
 				}
 				//--------------------
@@ -142,15 +142,15 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 		
 		RenderTexture.active = rt;
 		
-		Texture2D tx2 = new Texture2D(rt.width, rt.height, TextureFormat.ARGB32, false);
-		tx2.ReadPixels(new Rect(0, 0, rt.width, rt.height),0,0);
+		Texture2D capture = new Texture2D(rt.width, rt.height, TextureFormat.ARGB32, false);
+		capture.ReadPixels(new Rect(0, 0, rt.width, rt.height),0,0);
 
 		
 		for(int i = 0 ; i < rt.width ; i++)
 		{
 			for(int j = 0 ; j < rt.height ; j ++)
 			{
-				Color pixel = tx2.GetPixel(i,j);
+				Color pixel = capture.GetPixel(i,j);
 				
 				// Only exact pure red, the background, becomes transparent; its colour is set to a
 				// light green so dilation does not bleed red.
@@ -179,26 +179,26 @@ public class UA_TreeCaptureCamera : MonoBehaviour {
 				{
 					pixel.a = 1;
 				}
-				tx2.SetPixel(i,j, pixel);
+				capture.SetPixel(i,j, pixel);
 			}
 		}
 		
 		// Two forward-backward pairs widen the colour edge by up to two pixels round the tree.
-		Dilate(tx2, false);
-		Dilate(tx2, true);
+		Dilate(capture, false);
+		Dilate(capture, true);
 		
-		Dilate(tx2, false);
-		Dilate(tx2, true);
+		Dilate(capture, false);
+		Dilate(capture, true);
 		
 		
-		tx2.Apply();
+		capture.Apply();
 		
 		// Create overwrites any existing file at the path.
 		FileStream stream = new FileStream(ImageFile, FileMode.Create);
-		var msg = tx2.EncodeToPNG();
-		stream.Write(msg,0,msg.Length);
+		var png = capture.EncodeToPNG();
+		stream.Write(png,0,png.Length);
 		stream.Close();
-		DestroyImmediate(tx2);
+		DestroyImmediate(capture);
 		
 		// Reset so later rendering does not read from the capture texture.
 		RenderTexture.active = null;

@@ -151,7 +151,7 @@ public class UA_TreeGroup : MonoBehaviour {
 		// Get trees in childgren
 		TreeList = new List<Tree>();
 		
-		TreeList.AddRange(transform.GetComponentsInChildren<Tree>() as Tree[] );
+		TreeList.AddRange(transform.GetComponentsInChildren<Tree>());
 		
 		if (AlwaysLOD)
 		{
