@@ -45,8 +45,7 @@ public class UA_BloomEffect : ImageEffectBase {
 	{
 		CreateTonemapTex();
 
-		int BLOOM_COUNT = BlurCount;
-		RenderTexture[] blooms = new RenderTexture[BLOOM_COUNT];
+		RenderTexture[] blooms = new RenderTexture[BlurCount];
 
 		material.SetFloat ("_BlurSize",BlurSize);
 		
@@ -56,7 +55,7 @@ public class UA_BloomEffect : ImageEffectBase {
 		int hgt = Screen.height/(int)Mathf.Pow(2.0f,Quality);
 
 		
-		for(int i = 0; i < BLOOM_COUNT; i++)
+		for(int i = 0; i < BlurCount; i++)
 		{
 			blooms[i] = RenderTexture.GetTemporary(wdt,hgt,0,RenderTextureFormat.ARGBHalf);	
 			
@@ -70,7 +69,7 @@ public class UA_BloomEffect : ImageEffectBase {
 		// Pass 0 tone-maps the source into the top level; pass 1 downsamples level by level.
 		Graphics.Blit(source, blooms[0], material,0);
 
-		for(int i = 1; i < BLOOM_COUNT; i++)
+		for(int i = 1; i < BlurCount; i++)
 		{
 			material.SetVector("_PixelSize", new Vector2(1.0f / blooms[i-1].width,1.0f / blooms[i-1].height));
 			Graphics.Blit(blooms[i-1],blooms[i], material,1);
@@ -78,11 +77,11 @@ public class UA_BloomEffect : ImageEffectBase {
 		
 		// Pass 2 adds each level up into the next larger one, weighted less for smaller levels,
 		// e.g. i=6 of 8 gives 0.25. It stops at level 1, and level 0 is not blended in.
-		for(int i = BLOOM_COUNT-1; i > 1; i--)
+		for(int i = BlurCount-1; i > 1; i--)
 		{
 			material.SetVector("_PixelSize", new Vector2(1.0f / blooms[i].width,1.0f / blooms[i].height));
 
-			material.SetFloat("_BloomIntensity",1.0f - (float)i / (float)BLOOM_COUNT );
+			material.SetFloat("_BloomIntensity",1.0f - (float)i / BlurCount );
 			Graphics.Blit(blooms[i],blooms[i-1], material,2);
 		}
 
@@ -94,7 +93,7 @@ public class UA_BloomEffect : ImageEffectBase {
 
 		Graphics.Blit(source, destination);
 		
-		for(int i = 0; i < BLOOM_COUNT; i++)
+		for(int i = 0; i < BlurCount; i++)
 		{
 			RenderTexture.ReleaseTemporary(blooms[i]);	
 		}

@@ -206,48 +206,48 @@ public class UA_BoxCubemap : MonoBehaviour
 
 	void SetFilterMaterialParam(CubemapFace f,int _mip)
 	{
-		Vector3 xx=Vector3.zero, yy=Vector3.zero, zz=Vector3.zero;
+		Vector3 front=Vector3.zero, up=Vector3.zero, right=Vector3.zero;
 
 		switch (f) 
 		{
 		case CubemapFace.NegativeX:
-			xx = new Vector3 ( -1,  0,  0);
-			yy = new Vector3 (  0,  1,  0);
-			zz = new Vector3 (  0,  0,  1);
+			front = new Vector3 ( -1,  0,  0);
+			up = new Vector3 (  0,  1,  0);
+			right = new Vector3 (  0,  0,  1);
 			break;
 		case CubemapFace.PositiveX:
-			xx = new Vector3 (  1,  0,  0);
-			yy = new Vector3 (  0,  1,  0);
-			zz = new Vector3 (  0,  0, -1);
+			front = new Vector3 (  1,  0,  0);
+			up = new Vector3 (  0,  1,  0);
+			right = new Vector3 (  0,  0, -1);
 			break;
 		case CubemapFace.NegativeY:
-			xx = new Vector3 (  0, -1,  0);
-			yy = new Vector3 (  0,  0,  1);
-			zz = new Vector3 (  1,  0,  0);
+			front = new Vector3 (  0, -1,  0);
+			up = new Vector3 (  0,  0,  1);
+			right = new Vector3 (  1,  0,  0);
 			break;
 		case CubemapFace.PositiveY:
-			xx = new Vector3 (  0,  1,  0);
-			yy = new Vector3 (  0,  0, -1);
-			zz = new Vector3 (  1,  0,  0);
+			front = new Vector3 (  0,  1,  0);
+			up = new Vector3 (  0,  0, -1);
+			right = new Vector3 (  1,  0,  0);
 			break;
 		case CubemapFace.NegativeZ:
-			xx = new Vector3 (  0,  0, -1);
-			yy = new Vector3 (  0,  1,  0);
-			zz = new Vector3 ( -1,  0,  0);
+			front = new Vector3 (  0,  0, -1);
+			up = new Vector3 (  0,  1,  0);
+			right = new Vector3 ( -1,  0,  0);
 			break;
 		case CubemapFace.PositiveZ:
-			xx = new Vector3 (  0,  0,  1);
-			yy = new Vector3 (  0,  1,  0);
-			zz = new Vector3 (  1,  0,  0);
+			front = new Vector3 (  0,  0,  1);
+			up = new Vector3 (  0,  1,  0);
+			right = new Vector3 (  1,  0,  0);
 			break;
 		}
 
-		FilterMaterial.SetVector ("_FrontDir", xx);
-		FilterMaterial.SetVector ("_UpDir", yy);
-		FilterMaterial.SetVector ("_RightDir", zz);
+		FilterMaterial.SetVector ("_FrontDir", front);
+		FilterMaterial.SetVector ("_UpDir", up);
+		FilterMaterial.SetVector ("_RightDir", right);
 
-		int num=128;
-		for (int i=0; i<num; i++) 
+		int sampleCount=128;
+		for (int i=0; i<sampleCount; i++) 
 		{
 			float h = radicalInverse_VdC ((uint)i);
 			FilterMaterial.SetFloat ("_HmSample" + i, h);
@@ -302,8 +302,7 @@ public class UA_BoxCubemap : MonoBehaviour
 
 	public Matrix4x4 CalcMat() 
 	{
-		Vector3 s = BoxSize;
-		return (Matrix4x4.TRS (transform.position, transform.rotation, s / 2.0f).inverse);
+		return (Matrix4x4.TRS (transform.position, transform.rotation, BoxSize / 2.0f).inverse);
 	}
 
 	public void SetParamToMaterial()

@@ -22,15 +22,15 @@ public class UA_DistantShadowSetting : MonoBehaviour {
 		if(transparent.EnableDistantShadowmap)
 		{
 			light.alreadyLightmapped = false;
-			LightmapData[] rrlightmapData = LightmapSettings.lightmaps;
+			LightmapData[] lightmaps = LightmapSettings.lightmaps;
 			// The array is written back after the loop because LightmapSettings.lightmaps returns
 			// a copy.
 			for(int i = 0 ; i < LightmapSettings.lightmaps.Length ; i++)
 			{
-				rrlightmapData[i].lightmapFar
+				lightmaps[i].lightmapFar
 					= LightmapSettings.lightmaps[i].lightmapNear; 
 			}
-			LightmapSettings.lightmaps = rrlightmapData;
+			LightmapSettings.lightmaps = lightmaps;
 		}
 	}
 }

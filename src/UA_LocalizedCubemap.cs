@@ -129,11 +129,11 @@ public class UA_LocalizedCubemap : ImageEffectBase
 		// Sphere zones the position is inside are drawn four per full-screen pass, each with
 		// suffix 0 to 3. On a final partial batch the empty slots reuse the last zone with zero
 		// weight. With 6 zones the batches are 0-3 and then 4,5,5,5.
-		var container = 4;
+		var batchSize = 4;
 		int loopCount =0;
 		while(loopCount<infos.Count)
 		{
-			for(int i=0;i<container;i++)
+			for(int i=0;i<batchSize;i++)
 			{
 				var index = loopCount+i;
 				var info = infos[index<infos.Count?index:infos.Count-1];
@@ -141,7 +141,7 @@ public class UA_LocalizedCubemap : ImageEffectBase
 				else info.SetInvalidParam(material, i.ToString());
 			}
 			CustomGraphicsBlit(material, 2);
-			loopCount += container;
+			loopCount += batchSize;
 		}
 		for(int i=0;i<localizedCubemapInfo.Count;i++)
 		{
@@ -188,15 +188,15 @@ public class UA_LocalizedCubemap : ImageEffectBase
 				PrevTex.generateMips = true;
 				PrevTex.useMipMap = true;
 			}
-			var tmpBuffer = RenderTexture.GetTemporary(1024,1024,0,RenderTextureFormat.ARGBHalf);
+			var prevTexBuffer = RenderTexture.GetTemporary(1024,1024,0,RenderTextureFormat.ARGBHalf);
 			
 			material.SetVector("_PixelSize", new Vector4(1.0f/source.width,1.0f/source.height,0,0));
-			Graphics.Blit(destination, tmpBuffer, material, 1);
+			Graphics.Blit(destination, prevTexBuffer, material, 1);
 			// _PixelSize must match whatever texture each pass 1 blit reads, here the 1024x1024
 			// buffer and then the source-sized one.
-			material.SetVector("_PixelSize", new Vector4(1.0f/1024.0f,1.0f/1024.0f,0,0)); //TMPBUFFER SIZE
-			Graphics.Blit(tmpBuffer, PrevTex, material, 1);
-			RenderTexture.ReleaseTemporary(tmpBuffer);
+			material.SetVector("_PixelSize", new Vector4(1.0f/1024.0f,1.0f/1024.0f,0,0));
+			Graphics.Blit(prevTexBuffer, PrevTex, material, 1);
+			RenderTexture.ReleaseTemporary(prevTexBuffer);
 			
 			material.SetMatrix("_SSRPrevViewProj", camera.projectionMatrix*camera.worldToCameraMatrix);
 			material.SetVector("_PixelSize", new Vector4(1.0f/source.width,1.0f/source.height,0,0));
@@ -354,10 +354,10 @@ public class LocalizedCubemapInfo{
 			CurrentWeight = SphereRegion.w/dist/10f;
 		}
 		if(RenderType == LC_RENDERTYPE.BOX){
-			var dist = (ModelToWorldMatrix.inverse).MultiplyPoint(position);
+			var local = (ModelToWorldMatrix.inverse).MultiplyPoint(position);
 			// The test uses the inverse of the full-size matrix, so its faces sit at plus or minus
 			// 0.5. The 0.7 limit adds a margin of 0.2 box sizes per axis.
-			if(Mathf.Abs(dist.x)<.7f && Mathf.Abs(dist.y)<.7f && Mathf.Abs(dist.z)<.7f){
+			if(Mathf.Abs(local.x)<.7f && Mathf.Abs(local.y)<.7f && Mathf.Abs(local.z)<.7f){
 				Contain = true;
 			}else{
 				Contain = false;

@@ -63,82 +63,82 @@ public class UA_PhysicalSky : MonoBehaviour
 		/// </summary>
 		public void Calculation(string filepath)
 		{
-			this.Transmittance = new RenderTexture(UA_PhysicalSky.TRANSMITTANCE_W, UA_PhysicalSky.TRANSMITTANCE_H, 0, RenderTextureFormat.ARGBFloat);
-			Material material = new Material(this.s_transmittance);
-			this.SetAtmosphereParams(material);
-			Graphics.Blit(null, this.Transmittance, material, 0);
-			this.DeltaE = new RenderTexture(UA_PhysicalSky.SKY_W, UA_PhysicalSky.SKY_H, 0, RenderTextureFormat.ARGBFloat);
-			Material material2 = new Material(this.s_irradiance1);
-			this.SetAtmosphereParams(material2);
-			material2.SetTexture("transmittanceSampler", this.Transmittance);
-			Graphics.Blit(null, this.DeltaE, material2, 0);
+			this.Transmittance = new RenderTexture(TRANSMITTANCE_W, TRANSMITTANCE_H, 0, RenderTextureFormat.ARGBFloat);
+			Material transmittanceMat = new Material(this.s_transmittance);
+			this.SetAtmosphereParams(transmittanceMat);
+			Graphics.Blit(null, this.Transmittance, transmittanceMat, 0);
+			this.DeltaE = new RenderTexture(SKY_W, SKY_H, 0, RenderTextureFormat.ARGBFloat);
+			Material irradiance1Mat = new Material(this.s_irradiance1);
+			this.SetAtmosphereParams(irradiance1Mat);
+			irradiance1Mat.SetTexture("transmittanceSampler", this.Transmittance);
+			Graphics.Blit(null, this.DeltaE, irradiance1Mat, 0);
 			// 4D tables packed into 2D: width is RES_MU_S*RES_NU = 256 and height is RES_MU*RES_R
 			// = 4096.
-			this.DeltaSR = new RenderTexture(UA_PhysicalSky.RES_MU_S * UA_PhysicalSky.RES_NU, UA_PhysicalSky.RES_MU * UA_PhysicalSky.RES_R, 0, RenderTextureFormat.ARGBFloat);
-			this.DeltaSM = new RenderTexture(UA_PhysicalSky.RES_MU_S * UA_PhysicalSky.RES_NU, UA_PhysicalSky.RES_MU * UA_PhysicalSky.RES_R, 0, RenderTextureFormat.ARGBFloat);
+			this.DeltaSR = new RenderTexture(RES_MU_S * RES_NU, RES_MU * RES_R, 0, RenderTextureFormat.ARGBFloat);
+			this.DeltaSM = new RenderTexture(RES_MU_S * RES_NU, RES_MU * RES_R, 0, RenderTextureFormat.ARGBFloat);
 			// Point filtering stops bilinear reads from blending across neighbouring packed
 			// slices.
 			this.DeltaSR.filterMode = FilterMode.Point;
 			this.DeltaSM.filterMode = FilterMode.Point;
-			Material material3 = new Material(this.s_inscatter1);
-			material3.SetTexture("transmittanceSampler", this.Transmittance);
-			this.SetAtmosphereParams(material3);
+			Material inscatter1Mat = new Material(this.s_inscatter1);
+			inscatter1Mat.SetTexture("transmittanceSampler", this.Transmittance);
+			this.SetAtmosphereParams(inscatter1Mat);
 			// The single-scattering pass writes Rayleigh and Mie in one draw through two render
 			// targets, so it uses the GL quad rather than Graphics.Blit.
 			RenderBuffer[] colorBuffer = new RenderBuffer[2];
 			colorBuffer[0] = this.DeltaSR.colorBuffer;
 			colorBuffer[1] = this.DeltaSM.colorBuffer;
 			Graphics.SetRenderTarget(colorBuffer, this.DeltaSR.depthBuffer);
-			this.CustomGraphicsBlit(material3, 0);
-			this.Irradiance = new RenderTexture(UA_PhysicalSky.SKY_W, UA_PhysicalSky.SKY_H, 0, RenderTextureFormat.ARGBFloat);
-			Material material4 = new Material(this.s_CopyIrradiance);
-			this.SetAtmosphereParams(material4);
-			material4.SetFloat("k", 0f);
-			material4.SetTexture("deltaESampler", this.DeltaE);
-			Graphics.Blit(null, this.Irradiance, material4, 0);
-			this.Inscatter = new RenderTexture(UA_PhysicalSky.RES_MU_S * UA_PhysicalSky.RES_NU, UA_PhysicalSky.RES_MU * UA_PhysicalSky.RES_R, 0, RenderTextureFormat.ARGBFloat);
-			Material material5 = new Material(this.s_CopyInscatter1);
-			this.SetAtmosphereParams(material5);
-			material5.SetTexture("deltaSRSampler", this.DeltaSR);
-			material5.SetTexture("deltaSMSampler", this.DeltaSM);
-			Graphics.Blit(null, this.Inscatter, material5, 0);
-			this.DeltaJ = new RenderTexture(UA_PhysicalSky.RES_MU_S * UA_PhysicalSky.RES_NU, UA_PhysicalSky.RES_MU * UA_PhysicalSky.RES_R, 0, RenderTextureFormat.ARGBFloat);
-			Material material6 = new Material(this.s_InscatterS);
-			Material material7 = new Material(this.s_irradianceN);
-			Material material8 = new Material(this.s_InscatterN);
-			Material material9 = new Material(this.s_CopyInscatterN);
-			Material material10 = new Material(this.s_Add);
+			this.CustomGraphicsBlit(inscatter1Mat, 0);
+			this.Irradiance = new RenderTexture(SKY_W, SKY_H, 0, RenderTextureFormat.ARGBFloat);
+			Material copyIrradianceMat = new Material(this.s_CopyIrradiance);
+			this.SetAtmosphereParams(copyIrradianceMat);
+			copyIrradianceMat.SetFloat("k", 0f);
+			copyIrradianceMat.SetTexture("deltaESampler", this.DeltaE);
+			Graphics.Blit(null, this.Irradiance, copyIrradianceMat, 0);
+			this.Inscatter = new RenderTexture(RES_MU_S * RES_NU, RES_MU * RES_R, 0, RenderTextureFormat.ARGBFloat);
+			Material copyInscatter1Mat = new Material(this.s_CopyInscatter1);
+			this.SetAtmosphereParams(copyInscatter1Mat);
+			copyInscatter1Mat.SetTexture("deltaSRSampler", this.DeltaSR);
+			copyInscatter1Mat.SetTexture("deltaSMSampler", this.DeltaSM);
+			Graphics.Blit(null, this.Inscatter, copyInscatter1Mat, 0);
+			this.DeltaJ = new RenderTexture(RES_MU_S * RES_NU, RES_MU * RES_R, 0, RenderTextureFormat.ARGBFloat);
+			Material inscatterSMat = new Material(this.s_InscatterS);
+			Material irradianceNMat = new Material(this.s_irradianceN);
+			Material inscatterNMat = new Material(this.s_InscatterN);
+			Material copyInscatterNMat = new Material(this.s_CopyInscatterN);
+			Material addMat = new Material(this.s_Add);
 			for (int i = 2; i <= 4; i++)
 			{
-				this.SetAtmosphereParams(material6);
+				this.SetAtmosphereParams(inscatterSMat);
 				// On the first iteration these passes read single scattering from the separate
 				// Rayleigh and Mie tables. Later orders read the combined result left in DeltaSR.
-				material6.SetFloat("first", (i == 2) ? 1f : 0f);
-				material6.SetTexture("transmittanceSampler", this.Transmittance);
-				material6.SetTexture("deltaESampler", this.DeltaE);
-				material6.SetTexture("deltaSRSampler", this.DeltaSR);
-				material6.SetTexture("deltaSMSampler", this.DeltaSM);
-				Graphics.Blit(null, this.DeltaJ, material6, 0);
-				this.SetAtmosphereParams(material7);
-				material7.SetFloat("first", (i == 2) ? 1f : 0f);
-				material7.SetTexture("transmittanceSampler", this.Transmittance);
-				material7.SetTexture("deltaSRSampler", this.DeltaSR);
-				material7.SetTexture("deltaSMSampler", this.DeltaSM);
-				Graphics.Blit(null, this.DeltaE, material7, 0);
-				this.SetAtmosphereParams(material8);
-				material8.SetTexture("transmittanceSampler", this.Transmittance);
-				material8.SetTexture("deltaJSampler", this.DeltaJ);
+				inscatterSMat.SetFloat("first", (i == 2) ? 1f : 0f);
+				inscatterSMat.SetTexture("transmittanceSampler", this.Transmittance);
+				inscatterSMat.SetTexture("deltaESampler", this.DeltaE);
+				inscatterSMat.SetTexture("deltaSRSampler", this.DeltaSR);
+				inscatterSMat.SetTexture("deltaSMSampler", this.DeltaSM);
+				Graphics.Blit(null, this.DeltaJ, inscatterSMat, 0);
+				this.SetAtmosphereParams(irradianceNMat);
+				irradianceNMat.SetFloat("first", (i == 2) ? 1f : 0f);
+				irradianceNMat.SetTexture("transmittanceSampler", this.Transmittance);
+				irradianceNMat.SetTexture("deltaSRSampler", this.DeltaSR);
+				irradianceNMat.SetTexture("deltaSMSampler", this.DeltaSM);
+				Graphics.Blit(null, this.DeltaE, irradianceNMat, 0);
+				this.SetAtmosphereParams(inscatterNMat);
+				inscatterNMat.SetTexture("transmittanceSampler", this.Transmittance);
+				inscatterNMat.SetTexture("deltaJSampler", this.DeltaJ);
 				// DeltaSR is overwritten with the current order. It must come after the DeltaJ and
 				// DeltaE passes above, which still read the previous order.
-				Graphics.Blit(null, this.DeltaSR, material8, 0);
+				Graphics.Blit(null, this.DeltaSR, inscatterNMat, 0);
 				// Sums this order's ground irradiance into Irradiance.
-				Graphics.Blit(this.DeltaE, this.Irradiance, material10, 0);
-				this.SetAtmosphereParams(material9);
-				material9.SetTexture("deltaSSampler", this.DeltaSR);
-				Graphics.Blit(null, this.Inscatter, material9, 0);
+				Graphics.Blit(this.DeltaE, this.Irradiance, addMat, 0);
+				this.SetAtmosphereParams(copyInscatterNMat);
+				copyInscatterNMat.SetTexture("deltaSSampler", this.DeltaSR);
+				Graphics.Blit(null, this.Inscatter, copyInscatterNMat, 0);
 			}
 			// The intermediate tables and the materials are needed only here.
-			foreach (Object o in new Object[] { DeltaE, DeltaSR, DeltaSM, DeltaJ, material, material2, material3, material4, material5, material6, material7, material8, material9, material10 })
+			foreach (Object o in new Object[] { DeltaE, DeltaSR, DeltaSM, DeltaJ, transmittanceMat, irradiance1Mat, inscatter1Mat, copyIrradianceMat, copyInscatter1Mat, inscatterSMat, irradianceNMat, inscatterNMat, copyInscatterNMat, addMat })
 				DestroyImmediate(o);
 			
 			Shader.SetGlobalTexture("transmittanceSampler", this.Transmittance);
@@ -155,9 +155,9 @@ public class UA_PhysicalSky : MonoBehaviour
 
 			var enMat = new Material(EncodeShader);
 			
-			this.Transmittance = new RenderTexture(UA_PhysicalSky.TRANSMITTANCE_W, UA_PhysicalSky.TRANSMITTANCE_H, 0, RenderTextureFormat.ARGBFloat);
-			this.Irradiance = new RenderTexture(UA_PhysicalSky.SKY_W, UA_PhysicalSky.SKY_H, 0, RenderTextureFormat.ARGBFloat);
-			this.Inscatter = new RenderTexture(UA_PhysicalSky.RES_MU_S * UA_PhysicalSky.RES_NU, UA_PhysicalSky.RES_MU * UA_PhysicalSky.RES_R, 0, RenderTextureFormat.ARGBFloat);
+			this.Transmittance = new RenderTexture(TRANSMITTANCE_W, TRANSMITTANCE_H, 0, RenderTextureFormat.ARGBFloat);
+			this.Irradiance = new RenderTexture(SKY_W, SKY_H, 0, RenderTextureFormat.ARGBFloat);
+			this.Inscatter = new RenderTexture(RES_MU_S * RES_NU, RES_MU * RES_R, 0, RenderTextureFormat.ARGBFloat);
 			
 			enMat.SetTexture("_FloatR", changeMode(Transmittance_R));
 			enMat.SetTexture("_FloatG", changeMode(Transmittance_G));
@@ -207,19 +207,19 @@ public class UA_PhysicalSky : MonoBehaviour
 			mat.SetFloat("Rg", 6360f);
 			mat.SetFloat("Rt", 6420f);
 			mat.SetFloat("RL", 6421f);
-			mat.SetFloat("TRANSMITTANCE_W", (float)UA_PhysicalSky.TRANSMITTANCE_W);
-			mat.SetFloat("TRANSMITTANCE_H", (float)UA_PhysicalSky.TRANSMITTANCE_H);
-			mat.SetFloat("SKY_W", (float)UA_PhysicalSky.SKY_W);
-			mat.SetFloat("SKY_H", (float)UA_PhysicalSky.SKY_H);
-			mat.SetFloat("RES_R", (float)UA_PhysicalSky.RES_R);
-			mat.SetFloat("RES_MU", (float)UA_PhysicalSky.RES_MU);
-			mat.SetFloat("RES_MU_S", (float)UA_PhysicalSky.RES_MU_S);
-			mat.SetFloat("RES_NU", (float)UA_PhysicalSky.RES_NU);
+			mat.SetFloat("TRANSMITTANCE_W", TRANSMITTANCE_W);
+			mat.SetFloat("TRANSMITTANCE_H", TRANSMITTANCE_H);
+			mat.SetFloat("SKY_W", SKY_W);
+			mat.SetFloat("SKY_H", SKY_H);
+			mat.SetFloat("RES_R", RES_R);
+			mat.SetFloat("RES_MU", RES_MU);
+			mat.SetFloat("RES_MU_S", RES_MU_S);
+			mat.SetFloat("RES_NU", RES_NU);
 			mat.SetInt("TRANSMITTANCE_INTEGRAL_SAMPLES", 500);
 			mat.SetInt("INSCATTER_INTEGRAL_SAMPLES", 50);
 			mat.SetInt("IRRADIANCE_INTEGRAL_SAMPLES", 32);
 			mat.SetInt("INSCATTER_SPHERICAL_INTEGRAL_SAMPLES", 16);
-			mat.SetFloat("M_PI", 3.14159274f);
+			mat.SetFloat("M_PI", Mathf.PI);
 			mat.SetFloat("AVERAGE_GROUND_REFLECTANCE", this.AverageGroundReflectance);
 			mat.SetFloat("HR", 8f);
 			mat.SetVector("betaR", this.betaR);

@@ -160,8 +160,7 @@ public class UA_ShadowCaster : MonoBehaviour {
 	//
 	private Bounds CalcBounds( Matrix4x4 mat , List<Vector3> points)
 	{
-		Bounds bounds ;
-		bounds = new Bounds();
+		Bounds bounds = new Bounds();
 		
 		for ( int i = 0 ; i < points.Count ; i ++ )
 		{
@@ -312,13 +311,13 @@ public class UA_ShadowCaster : MonoBehaviour {
 		// 行列系を再作成：もう一回取る
 		Matrix4x4 ccp = Matrix4x4.identity;
 		bnds = CalcBounds(ccp * camera.projectionMatrix * camera.worldToCameraMatrix, EightPoint); 
-		Matrix4x4 pppp = camera.projectionMatrix;
+		Matrix4x4 proj = camera.projectionMatrix;
 		
 		// program like matrix
-		pppp.m00 =   1/ bnds.extents.x ; pppp.m03 = - (bnds.min.x + bnds.max.x) / bnds.extents.x / 2.0f ;
-		pppp.m11 =   1/ bnds.extents.y; pppp.m13 = - (bnds.min.y + bnds.max.y) / bnds.extents.y / 2.0f;
+		proj.m00 =   1/ bnds.extents.x ; proj.m03 = - (bnds.min.x + bnds.max.x) / bnds.extents.x / 2.0f ;
+		proj.m11 =   1/ bnds.extents.y; proj.m13 = - (bnds.min.y + bnds.max.y) / bnds.extents.y / 2.0f;
 		
-		camera.projectionMatrix = pppp  * ccp;
+		camera.projectionMatrix = proj  * ccp;
 	
 		bnds = CalcBounds(camera.projectionMatrix * camera.worldToCameraMatrix, EightPoint);
 	}

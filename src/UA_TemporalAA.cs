@@ -21,11 +21,11 @@ public class UA_TemporalAA : ImageEffectBase {
 		/// puts back the jittered matrix so the camera keeps rendering as before.
 		/// </summary>
 		public void CalcPrevMatrix(){
-			Matrix4x4 m_tmpMat = camera.projectionMatrix;
+			Matrix4x4 jitteredProj = camera.projectionMatrix;
 			camera.ResetProjectionMatrix();
 			camera.projectionMatrix  =  m_cameraProjection.CalcShiftOnly( camera.projectionMatrix);
 			PreviousWVP_NoJitter = camera.projectionMatrix * camera.worldToCameraMatrix;
-			camera.projectionMatrix = m_tmpMat;
+			camera.projectionMatrix = jitteredProj;
 		}
 		public void Clear(){
 			ClearFlag = true;
@@ -111,7 +111,7 @@ public class UA_TemporalAA : ImageEffectBase {
 			m_cameraProjection.JitterCount = JitterCount;
 			
 			//透視投影行列をコピー
-			Matrix4x4 m_tmpMat = camera.projectionMatrix;
+			Matrix4x4 jitteredProj = camera.projectionMatrix;
 			// The projection is reset and rebuilt with shift only so the inverse matrices for pass
 			// 0 hold no jitter; the jittered matrix is restored afterward.
 			camera.ResetProjectionMatrix();
@@ -120,7 +120,7 @@ public class UA_TemporalAA : ImageEffectBase {
 			material.SetMatrix("_InvViewProj", (GL.GetGPUProjectionMatrix(camera.projectionMatrix, false) * camera.worldToCameraMatrix).inverse);
 			material.SetMatrix("_InvProj", (GL.GetGPUProjectionMatrix(camera.projectionMatrix, false)).inverse);
 			material.SetMatrix("_Proj", (GL.GetGPUProjectionMatrix(camera.projectionMatrix, false)));
-			camera.projectionMatrix = m_tmpMat;
+			camera.projectionMatrix = jitteredProj;
 			
 
 			material.SetMatrix("_PrevWVP_NoJitter", PreviousWVP_NoJitter);

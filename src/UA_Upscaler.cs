@@ -38,13 +38,13 @@ public class UA_Upscaler : MonoBehaviour {
 			return;
 		}
 
-		RenderTexture tex2 = new RenderTexture ((int)(Screen.width * Rate), (int)(Screen.height * Rate), 24, RenderTextureFormat.ARGBFloat);
+		RenderTexture newTex = new RenderTexture ((int)(Screen.width * Rate), (int)(Screen.height * Rate), 24, RenderTextureFormat.ARGBFloat);
 		// Copies the last frame into the new texture so the switch frame is not blank.
-		Graphics.Blit (tex, tex2);
+		Graphics.Blit (tex, newTex);
 		if (tex != null) {
 			DestroyImmediate ( tex );
 		}
-		tex = tex2;
+		tex = newTex;
 
 		OldRate = Rate;
 		MainCam.targetTexture=tex;
